@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace ObjectLibrary
+{
+    /// <summary>
+    /// Prism event that publishes a PropertyObject wrapper.
+    /// </summary>
+    public class PropertyObjectEvent : PubSubEvent<PropertyObject>
+    {
+    }
+}
