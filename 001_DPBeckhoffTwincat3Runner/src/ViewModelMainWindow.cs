@@ -28,7 +28,7 @@ namespace DP_BeckhoffTwincat3_Runner
         List<WorkSpace> ScreenList { get; set; }
         ObservableCollection<Device> DeviceList { get; set; } = new ObservableCollection<Device>();
         DateTime started;
-        UserLevels userLevel = UserLevels.User;
+        UserLevels userLevel = UserLevels.Operator;
         string UserName = "";
         public WorkSpace DesignSpace = null;
         public AlarmHeader alarmHeader = null;
@@ -294,7 +294,7 @@ namespace DP_BeckhoffTwincat3_Runner
         {
             // Runs synchronously on the UI thread, because journal controls are WPF elements and
             // the caller's thread is not known here.
-            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
             {
                 foreach (var screen in ScreenList)
                 {
@@ -308,7 +308,7 @@ namespace DP_BeckhoffTwincat3_Runner
         }
         private void ProcessJournalRefresh()
         {
-            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
             {
                 foreach (var screen in ScreenList)
                 {
@@ -327,7 +327,7 @@ namespace DP_BeckhoffTwincat3_Runner
         /// </summary>
         private void TCService_DataChanged(object sender, DataChangeEvent e)
         {
-            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+            DesignSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
             {
                 foreach (var screen in ScreenList)
                 {
@@ -438,7 +438,7 @@ namespace DP_BeckhoffTwincat3_Runner
         {
             foreach (var screen in ScreenList)
             {
-                screen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+                screen.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (System.Action)(() =>
                 {
                     foreach (DeviceControl deviceControl in screen.Children.OfType<DeviceControl>())
                     {

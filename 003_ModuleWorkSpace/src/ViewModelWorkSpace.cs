@@ -96,16 +96,16 @@ namespace ModuleWorkSpace
 
         /// <summary>
         /// Publishes the selected tab's state. A WorkSpace whose ScreenName is "Design" gets the
-        /// Design toolbox, any other WorkSpace gets ELAB, and a non-workspace tab or no tab gets
-        /// HMI with a null property object.
+        /// Design toolbox, any other WorkSpace gets Screen, and a non-workspace tab or no tab gets
+        /// None with a null property object.
         /// </summary>
         private void Properties()
         {
             // With no selection, the properties panel is cleared and the toolbox falls back to
-            // HMI.
+            // None.
             if (!(TabIndex > -1)){
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(null));
-                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.HMI);
+                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.None);
                 return;
             }
                 
@@ -121,7 +121,7 @@ namespace ModuleWorkSpace
                 // only the selection at the moment the tab was chosen.
                 workSpace.SelectionService.PropertyChanged += SelectionService_PropertyChanged;
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(workSpace.SelectionService.LastSelected));
-                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.ELAB);
+                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.Screen);
             }
             else if (SelectedTab.Content is WorkSpace worksp1 && worksp1.ScreenName == "Design")
             {
@@ -133,7 +133,7 @@ namespace ModuleWorkSpace
             else
             {
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(null));
-                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.HMI);
+                _ea.GetEvent<ToolboxEA>().Publish(TabTyp.None);
             }
         }
 
@@ -217,7 +217,7 @@ namespace ModuleWorkSpace
                 // Invoke is synchronous and runs the loop on the workspace's UI thread, because
                 // the event may be raised on another thread and child elements may only be touched
                 // from their owning thread.
-                workSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(
+                workSpace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(
                 () =>
                 {
                     foreach (object obj in workSpace.Children.OfType<DeviceControl>())

@@ -125,7 +125,7 @@ namespace ObjectLibrary
             using (sQLiteConnection = new SQLiteConnection(ConnectionString))
             {
                 sQLiteConnection.Open();
-                SQLiteCommand sQLiteCommand = new SQLiteCommand("insert into " + QuoteName(TableComboBox.SelectedValue.ToString()) + "(Description, IO, AlarmLevel) values ('CoCaCoLa', 'DI1', "+(int)AlarmLevel.Low+")", sQLiteConnection);
+                SQLiteCommand sQLiteCommand = new SQLiteCommand("insert into " + QuoteName(TableComboBox.SelectedValue.ToString()) + "(Description, IO, AlarmLevel) values ('CoCaCoLa', 'DI1', "+(int)AlarmsLevel.Information+")", sQLiteConnection);
                 sQLiteCommand.ExecuteNonQueryAsync();
                 sQLiteConnection.Close();
             }

@@ -33,13 +33,13 @@ namespace ObjectLibrary
             get { return (Guid)GetValue(ParentIDProperty); }
             set { SetValue(ParentIDProperty, value); Changed("ParentID"); }
         }
-        public static readonly DependencyProperty IsGroupProperty = DependencyProperty.Register("IsGroup", typeof(bool), typeof(Item));
+        public static readonly DependencyProperty IsGroupProperty = DependencyProperty.Register("IsGroup", typeof(bool), typeof(ControlBase));
         public bool IsGroup
         {
             get { return (bool)GetValue(IsGroupProperty); }
             set { SetValue(IsGroupProperty, value); Changed("IsGroup"); }
         }
-        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(Item), new FrameworkPropertyMetadata(false));
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(ControlBase), new FrameworkPropertyMetadata(false));
         public bool IsSelected
         {
             get { return (bool)GetValue(IsSelectedProperty); }

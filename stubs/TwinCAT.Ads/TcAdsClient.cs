@@ -1,0 +1,145 @@
+// Stand-in for the Beckhoff ADS client 4.x: a client that talks to a SimulatedTarget in this process
+// instead of a PLC; events are raised on the calling thread.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TwinCAT.Ads.TypeSystem;
+
+namespace TwinCAT.Ads
+{
+    public class TcAdsClient : IDisposable
+    {
+        private const int TargetPortNotFound = 6;
+        private const int DeviceSymbolNotFound = 1808;
+
+        private string netId;
+        private readonly Dictionary<int, KeyValuePair<Symbol, AdsStream>> notifications = new Dictionary<int, KeyValuePair<Symbol, AdsStream>>();
+        private static int lastHandle;
+
+        public event EventHandler<AdsNotificationEventArgs> AdsNotification;
+        public event EventHandler<AdsNotificationErrorEventArgs> AdsNotificationError;
+        public event EventHandler AdsSymbolVersionChanged;
+        public event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+        public event EventHandler<AdsStateChangedEventArgs> AdsStateChanged;
+
+        /// <summary>Accepted; the stand-in always raises its events on the calling thread.</summary>
+        public bool Synchronize { get; set; }
+
+        public ConnectionState ConnectionState
+        {
+            get
+            {
+                SimulatedTarget target = SimulatedTarget.Find(netId);
+                return target != null && target.Connected ? ConnectionState.Connected : ConnectionState.Disconnected;
+            }
+        }
+
+        public void Connect(string netId, int port)
+        {
+            if (string.IsNullOrEmpty(netId))
+                throw new ArgumentException("AmsNetId is empty.", nameof(netId));
+            Disconnect();
+            this.netId = netId;
+            SimulatedTarget.Find(netId)?.Attach(this);
+        }
+
+        public int TryReadState(out StateInfo stateInfo)
+        {
+            stateInfo = default(StateInfo);
+            SimulatedTarget target = SimulatedTarget.Find(netId);
+            if (target == null || !target.Connected)
+                return TargetPortNotFound;
+            stateInfo.AdsState = target.AdsState;
+            return 0;
+        }
+
+        public StateInfo ReadState()
+        {
+            int error = TryReadState(out StateInfo stateInfo);
+            if (error != 0)
+                throw new AdsErrorException("Target port not found.", error);
+            return stateInfo;
+        }
+
+        public int AddDeviceNotification(string variableName, AdsStream dataStream, AdsTransMode transMode, int cycleTime, int maxDelay, object userData)
+        {
+            Symbol symbol = Target().FindSymbol(variableName);
+            if (symbol == null)
+                throw new AdsErrorException("Symbol not found: " + variableName, DeviceSymbolNotFound);
+            int handle;
+            lock (notifications)
+            {
+                handle = ++lastHandle;
+                notifications[handle] = new KeyValuePair<Symbol, AdsStream>(symbol, dataStream);
+            }
+            Notify(handle, symbol, dataStream);
+            return handle;
+        }
+
+        public void DeleteDeviceNotification(int notificationHandle)
+        {
+            lock (notifications) notifications.Remove(notificationHandle);
+        }
+
+        /// <summary>Stores the value's bytes at the symbol with this index group and offset.</summary>
+        public void WriteAny(long indexGroup, long indexOffset, object value)
+        {
+            Target().Write(indexGroup, indexOffset, value);
+        }
+
+        public void Disconnect()
+        {
+            lock (notifications) notifications.Clear();
+            SimulatedTarget.Find(netId)?.Detach(this);
+            netId = null;
+        }
+
+        public void Dispose()
+        {
+            Disconnect();
+        }
+
+        internal SimulatedTarget Target()
+        {
+            SimulatedTarget target = SimulatedTarget.Find(netId);
+            if (target == null || !target.Connected)
+                throw new AdsErrorException("Target port not found.", TargetPortNotFound);
+            return target;
+        }
+
+        /// <summary>Sends the symbol's current bytes to every notification of this client on it.</summary>
+        internal void SymbolChanged(Symbol symbol)
+        {
+            List<KeyValuePair<int, KeyValuePair<Symbol, AdsStream>>> matches = new List<KeyValuePair<int, KeyValuePair<Symbol, AdsStream>>>();
+            lock (notifications)
+            {
+                foreach (var entry in notifications)
+                    if (entry.Value.Key == symbol)
+                        matches.Add(entry);
+            }
+            foreach (var entry in matches)
+                Notify(entry.Key, symbol, entry.Value.Value);
+        }
+
+        internal void RaiseAdsStateChanged(AdsState state)
+        {
+            AdsStateChanged?.Invoke(this, new AdsStateChangedEventArgs(new StateInfo { AdsState = state }));
+        }
+
+        internal void RaiseConnectionStateChanged(ConnectionState newState, ConnectionState oldState)
+        {
+            ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(newState, oldState));
+        }
+
+        private void Notify(int handle, Symbol symbol, AdsStream stream)
+        {
+            lock (symbol)
+            {
+                stream.Position = 0;
+                stream.Write(symbol.Bytes, 0, (int)Math.Min(symbol.Bytes.Length, stream.Length));
+            }
+            stream.Position = 0;
+            AdsNotification?.Invoke(this, new AdsNotificationEventArgs(handle, stream, 0, null));
+        }
+    }
+}
