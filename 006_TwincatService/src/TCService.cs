@@ -32,15 +32,15 @@ namespace TwincatService
         }
 
         /// <summary>
-        /// Connect is called before the handlers are attached, so any state change it reports
-        /// during the first attempt is not forwarded to the host.
+        /// The handlers are attached before Connect, so the state and the first values it reports
+        /// during the first attempt reach the host.
         /// </summary>
         public void Add(Device device)
         {
             TwincatDevice newPlc = new TwincatDevice();
-            newPlc.Connect(device);
             newPlc.DataChanged += NewPlc_DataChanged;
             newPlc.DeviceChanged += NewPlc_DeviceChanged;
+            newPlc.Connect(device);
             Devices.Add(newPlc);
         }
 

@@ -15,6 +15,9 @@ namespace TwinCAT.Ads
         private string netId;
         private readonly Dictionary<int, KeyValuePair<Symbol, AdsStream>> notifications = new Dictionary<int, KeyValuePair<Symbol, AdsStream>>();
         private static int lastHandle;
+        // A PLC sends the first sample of a new notification after the caller has its handle: it
+        // waits here and goes out, on the calling thread, when the client next talks to the target.
+        private readonly Queue<int> firstSamples = new Queue<int>();
 
         public event EventHandler<AdsNotificationEventArgs> AdsNotification;
         public event EventHandler<AdsNotificationErrorEventArgs> AdsNotificationError;
@@ -45,6 +48,7 @@ namespace TwinCAT.Ads
 
         public int TryReadState(out StateInfo stateInfo)
         {
+            SendFirstSamples();
             stateInfo = default(StateInfo);
             SimulatedTarget target = SimulatedTarget.Find(netId);
             if (target == null || !target.Connected)
@@ -63,6 +67,7 @@ namespace TwinCAT.Ads
 
         public int AddDeviceNotification(string variableName, AdsStream dataStream, AdsTransMode transMode, int cycleTime, int maxDelay, object userData)
         {
+            SendFirstSamples();
             Symbol symbol = Target().FindSymbol(variableName);
             if (symbol == null)
                 throw new AdsErrorException("Symbol not found: " + variableName, DeviceSymbolNotFound);
@@ -71,8 +76,8 @@ namespace TwinCAT.Ads
             {
                 handle = ++lastHandle;
                 notifications[handle] = new KeyValuePair<Symbol, AdsStream>(symbol, dataStream);
+                firstSamples.Enqueue(handle);
             }
-            Notify(handle, symbol, dataStream);
             return handle;
         }
 
@@ -84,12 +89,17 @@ namespace TwinCAT.Ads
         /// <summary>Stores the value's bytes at the symbol with this index group and offset.</summary>
         public void WriteAny(long indexGroup, long indexOffset, object value)
         {
+            SendFirstSamples();
             Target().Write(indexGroup, indexOffset, value);
         }
 
         public void Disconnect()
         {
-            lock (notifications) notifications.Clear();
+            lock (notifications)
+            {
+                notifications.Clear();
+                firstSamples.Clear();
+            }
             SimulatedTarget.Find(netId)?.Detach(this);
             netId = null;
         }
@@ -129,6 +139,22 @@ namespace TwinCAT.Ads
         internal void RaiseConnectionStateChanged(ConnectionState newState, ConnectionState oldState)
         {
             ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(newState, oldState));
+        }
+
+        private void SendFirstSamples()
+        {
+            while (true)
+            {
+                KeyValuePair<Symbol, AdsStream> entry;
+                int handle;
+                lock (notifications)
+                {
+                    if (firstSamples.Count == 0) return;
+                    handle = firstSamples.Dequeue();
+                    if (!notifications.TryGetValue(handle, out entry)) continue;
+                }
+                Notify(handle, entry.Key, entry.Value);
+            }
         }
 
         private void Notify(int handle, Symbol symbol, AdsStream stream)
