@@ -405,7 +405,7 @@ namespace DP_BeckhoffTwincat3_Runner
                                             if (Convert.ToInt32(e.Data) == Process.Value)
                                             {
                                                 sqliteService.AddProcessJournal(UserName, Process.Description);
-                                                journal1.RefreshProcess();
+                                                ProcessJournalRefresh();
                                                 break;
                                             }
                                         }

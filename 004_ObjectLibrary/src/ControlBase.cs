@@ -69,7 +69,14 @@ namespace ObjectLibrary
         public ControlBase(Guid id)
         {
             this.id = id;
+            Resources.MergedDictionaries.Add(ControlStyles);
         }
+
+        /// <summary>
+        /// The drag thumb and resize decorator styles and ResizeDecoratorTemplate, shared by every
+        /// control.
+        /// </summary>
+        private static readonly ResourceDictionary ControlStyles = (ResourceDictionary)Application.LoadComponent(new Uri("/ObjectLibrary;component/src/ControlStyles.xaml", UriKind.Relative));
 
         /// <summary>
         /// Selection on press. Shift or Ctrl toggles this element in the selection. A plain press

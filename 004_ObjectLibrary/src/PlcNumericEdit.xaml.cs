@@ -458,11 +458,11 @@ namespace ObjectLibrary
                             // the limits compared as float. Example: with limits 0 and 10, typing
                             // 12 writes 10 and typing 7 writes 7.
                             if (number > Convert.ToSingle(LimitH))
-                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(LimitH), VariableName = WriteVariable });
+                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(LimitH), VariableName = WriteVariable, userLevel = UserLevel });
                             else if (number < Convert.ToSingle(LimitL))
-                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(LimitL), VariableName = WriteVariable });
+                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(LimitL), VariableName = WriteVariable, userLevel = UserLevel });
                             else
-                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(number), VariableName = WriteVariable });
+                                OnWrite(new WriteDataChangeEvent() { device = Device, Value = Convert.ToSingle(number), VariableName = WriteVariable, userLevel = UserLevel });
                         }
                     }
                     // Moving focus ends the edit. Value is bound OneWay, so the typed text is

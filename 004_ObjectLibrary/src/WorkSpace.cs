@@ -320,6 +320,12 @@ namespace ObjectLibrary
             if (objType != null && !typeof(ControlBase).IsAssignableFrom(objType))
                 throw new InvalidCastException("Type '" + objType.FullName + "' is not a " + typeof(ControlBase).Name + ".");
             object Obj = Activator.CreateInstance(objType);
+            // Group membership comes back as SerializeObjects wrote it, so groups survive a load
+            // and Paste can re-map them.
+            if (itemXML.Element("IsGroup") != null)
+                Obj.GetType().GetProperty("IsGroup").SetValue(Obj, bool.Parse(itemXML.Element("IsGroup").Value));
+            if (itemXML.Element("ParentID") != null)
+                Obj.GetType().GetProperty("ParentID").SetValue(Obj, Guid.Parse(itemXML.Element("ParentID").Value));
             // Width, height, x, y and z are parsed with the invariant culture. That matches the
             // culture-independent text XElement writes for numeric values.
             if (itemXML.Element("Properties").Element("Width") != null)
