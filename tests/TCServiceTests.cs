@@ -63,6 +63,29 @@ namespace HMI.Tests
         }
 
         [Fact]
+        public void OtherPlcTypesArriveAsTheTypesTwincatDeviceReads()
+        {
+            plc.AddSymbol("MAIN.Name", "STRING", Group, 10, 81);
+            plc.AddSymbol("MAIN.Runtime", "TIME", Group, 91, 4);
+            plc.AddSymbol("MAIN.Service", "DATE", Group, 95, 4);
+            plc.AddSymbol("MAIN.Counter", "DINT", Group, 99, 4);
+            plc.AddSymbol("MAIN.Flow", "LREAL", Group, 103, 8);
+            plc.SetValue("MAIN.Name", "Pump 1");
+            plc.SetValue("MAIN.Runtime", TimeSpan.FromSeconds(90));
+            plc.SetValue("MAIN.Service", new DateTime(2026, 3, 1));
+            plc.SetValue("MAIN.Counter", -5);
+            plc.SetValue("MAIN.Flow", 1.25);
+
+            service.Add(device);
+
+            Assert.Equal("Pump 1", Last("MAIN.Name"));
+            Assert.Equal(TimeSpan.FromSeconds(90), Last("MAIN.Runtime"));
+            Assert.Equal(new DateTime(2026, 3, 1), Last("MAIN.Service"));
+            Assert.Equal(-5, Last("MAIN.Counter"));
+            Assert.Equal(1.25, Last("MAIN.Flow"));
+        }
+
+        [Fact]
         public void WriteIsConvertedToTheTypeLastReceivedAndComesBack()
         {
             service.Add(device);
