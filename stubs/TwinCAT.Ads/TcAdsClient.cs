@@ -2,7 +2,7 @@
 // instead of a PLC; events are raised on the calling thread.
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Threading;
 using TwinCAT.Ads.TypeSystem;
 
 namespace TwinCAT.Ads
@@ -30,11 +30,7 @@ namespace TwinCAT.Ads
 
         public ConnectionState ConnectionState
         {
-            get
-            {
-                SimulatedTarget target = SimulatedTarget.Find(netId);
-                return target != null && target.Connected ? ConnectionState.Connected : ConnectionState.Disconnected;
-            }
+            get { return Reachable() != null ? ConnectionState.Connected : ConnectionState.Disconnected; }
         }
 
         public void Connect(string netId, int port)
@@ -50,8 +46,8 @@ namespace TwinCAT.Ads
         {
             SendFirstSamples();
             stateInfo = default(StateInfo);
-            SimulatedTarget target = SimulatedTarget.Find(netId);
-            if (target == null || !target.Connected)
+            SimulatedTarget target = Reachable();
+            if (target == null)
                 return TargetPortNotFound;
             stateInfo.AdsState = target.AdsState;
             return 0;
@@ -71,10 +67,9 @@ namespace TwinCAT.Ads
             Symbol symbol = Target().FindSymbol(variableName);
             if (symbol == null)
                 throw new AdsErrorException("Symbol not found: " + variableName, DeviceSymbolNotFound);
-            int handle;
+            int handle = Interlocked.Increment(ref lastHandle);
             lock (notifications)
             {
-                handle = ++lastHandle;
                 notifications[handle] = new KeyValuePair<Symbol, AdsStream>(symbol, dataStream);
                 firstSamples.Enqueue(handle);
             }
@@ -111,10 +106,14 @@ namespace TwinCAT.Ads
 
         internal SimulatedTarget Target()
         {
+            return Reachable() ?? throw new AdsErrorException("Target port not found.", TargetPortNotFound);
+        }
+
+        /// <summary>The target this client is connected to while its link answers, else null.</summary>
+        private SimulatedTarget Reachable()
+        {
             SimulatedTarget target = SimulatedTarget.Find(netId);
-            if (target == null || !target.Connected)
-                throw new AdsErrorException("Target port not found.", TargetPortNotFound);
-            return target;
+            return target != null && target.Connected ? target : null;
         }
 
         /// <summary>Sends the symbol's current bytes to every notification of this client on it.</summary>
