@@ -1,7 +1,6 @@
-// Stand-in for LiveCharts.Wpf: a plain chart that holds its series, axes and mappers and draws nothing.
+// Stand-in for LiveCharts.Wpf: a plain chart that holds its series and axes and draws nothing.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,26 +22,21 @@ namespace LiveCharts
 
     public static class Charting
     {
-        private static readonly Dictionary<Type, object> mappers = new Dictionary<Type, object>();
-
-        /// <summary>Registers how points of type T are plotted, for every chart.</summary>
+        /// <summary>Accepts how points of type T are plotted; the stand-in plots nothing.</summary>
         public static void For<T>(object mapper)
         {
-            mappers[typeof(T)] = mapper;
         }
     }
 }
 
 namespace LiveCharts.Configurations
 {
+    /// <summary>Accepts how points are plotted; the stand-in plots nothing.</summary>
     public class CartesianMapper<T>
     {
-        public Func<T, double> XValue { get; private set; }
-        public Func<T, double> YValue { get; private set; }
+        public CartesianMapper<T> X(Func<T, double> value) { return this; }
 
-        public CartesianMapper<T> X(Func<T, double> value) { XValue = value; return this; }
-
-        public CartesianMapper<T> Y(Func<T, double> value) { YValue = value; return this; }
+        public CartesianMapper<T> Y(Func<T, double> value) { return this; }
     }
 
     public static class Mappers

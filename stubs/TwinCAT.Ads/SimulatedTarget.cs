@@ -13,8 +13,6 @@ namespace TwinCAT.Ads
 {
     public class SimulatedTarget
     {
-        private const int InvalidSize = 1797;
-        private const int SymbolNotFound = 1808;
         private static readonly Dictionary<string, SimulatedTarget> targets = new Dictionary<string, SimulatedTarget>();
 
         private readonly List<Symbol> symbols = new List<Symbol>();
@@ -58,8 +56,7 @@ namespace TwinCAT.Ads
                 if (connected == value) return;
                 connected = value;
                 ConnectionState newState = value ? ConnectionState.Connected : ConnectionState.Lost;
-                ConnectionState oldState = value ? ConnectionState.Lost : ConnectionState.Connected;
-                foreach (var client in Clients()) client.RaiseConnectionStateChanged(newState, oldState);
+                foreach (var client in Clients()) client.RaiseConnectionStateChanged(newState);
             }
         }
 
@@ -81,14 +78,14 @@ namespace TwinCAT.Ads
         /// <summary>Changes a value as the PLC program would; clients with a notification on it are told.</summary>
         public void SetValue(string instancePath, object value)
         {
-            Symbol symbol = FindSymbol(instancePath) ?? throw new AdsErrorException("Symbol not found: " + instancePath, SymbolNotFound);
+            Symbol symbol = FindSymbol(instancePath) ?? throw new AdsErrorException("Symbol not found: " + instancePath);
             Store(symbol, value);
         }
 
         /// <summary>The bytes the PLC holds for a variable.</summary>
         public byte[] GetBytes(string instancePath)
         {
-            Symbol symbol = FindSymbol(instancePath) ?? throw new AdsErrorException("Symbol not found: " + instancePath, SymbolNotFound);
+            Symbol symbol = FindSymbol(instancePath) ?? throw new AdsErrorException("Symbol not found: " + instancePath);
             lock (symbol) return (byte[])symbol.Bytes.Clone();
         }
 
@@ -107,7 +104,7 @@ namespace TwinCAT.Ads
             Symbol symbol;
             lock (symbols) symbol = symbols.FirstOrDefault(s => s.IndexGroup == indexGroup && s.IndexOffset == indexOffset);
             if (symbol == null)
-                throw new AdsErrorException("No symbol at " + indexGroup + ":" + indexOffset, SymbolNotFound);
+                throw new AdsErrorException("No symbol at " + indexGroup + ":" + indexOffset);
             Store(symbol, value);
         }
 
@@ -138,7 +135,7 @@ namespace TwinCAT.Ads
             if (value is string && bytes.Length < symbol.ByteSize)
                 Array.Resize(ref bytes, symbol.ByteSize);
             if (bytes.Length != symbol.ByteSize)
-                throw new AdsErrorException("Invalid size: " + bytes.Length + " bytes for " + symbol.InstancePath + " of " + symbol.ByteSize, InvalidSize);
+                throw new AdsErrorException("Invalid size: " + bytes.Length + " bytes for " + symbol.InstancePath + " of " + symbol.ByteSize);
             lock (symbol)
             {
                 if (bytes.SequenceEqual(symbol.Bytes)) return;

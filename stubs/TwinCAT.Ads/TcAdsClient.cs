@@ -10,7 +10,6 @@ namespace TwinCAT.Ads
     public class TcAdsClient : IDisposable
     {
         private const int TargetPortNotFound = 6;
-        private const int DeviceSymbolNotFound = 1808;
 
         private string netId;
         private readonly Dictionary<int, KeyValuePair<Symbol, AdsStream>> notifications = new Dictionary<int, KeyValuePair<Symbol, AdsStream>>();
@@ -57,7 +56,7 @@ namespace TwinCAT.Ads
         {
             int error = TryReadState(out StateInfo stateInfo);
             if (error != 0)
-                throw new AdsErrorException("Target port not found.", error);
+                throw new AdsErrorException("Target port not found.");
             return stateInfo;
         }
 
@@ -66,7 +65,7 @@ namespace TwinCAT.Ads
             SendFirstSamples();
             Symbol symbol = Target().FindSymbol(variableName);
             if (symbol == null)
-                throw new AdsErrorException("Symbol not found: " + variableName, DeviceSymbolNotFound);
+                throw new AdsErrorException("Symbol not found: " + variableName);
             int handle = Interlocked.Increment(ref lastHandle);
             lock (notifications)
             {
@@ -106,7 +105,7 @@ namespace TwinCAT.Ads
 
         internal SimulatedTarget Target()
         {
-            return Reachable() ?? throw new AdsErrorException("Target port not found.", TargetPortNotFound);
+            return Reachable() ?? throw new AdsErrorException("Target port not found.");
         }
 
         /// <summary>The target this client is connected to while its link answers, else null.</summary>
@@ -135,9 +134,9 @@ namespace TwinCAT.Ads
             AdsStateChanged?.Invoke(this, new AdsStateChangedEventArgs(new StateInfo { AdsState = state }));
         }
 
-        internal void RaiseConnectionStateChanged(ConnectionState newState, ConnectionState oldState)
+        internal void RaiseConnectionStateChanged(ConnectionState newState)
         {
-            ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(newState, oldState));
+            ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(newState));
         }
 
         private void SendFirstSamples()
@@ -164,7 +163,7 @@ namespace TwinCAT.Ads
                 stream.Write(symbol.Bytes, 0, (int)Math.Min(symbol.Bytes.Length, stream.Length));
             }
             stream.Position = 0;
-            AdsNotification?.Invoke(this, new AdsNotificationEventArgs(handle, stream, 0, null));
+            AdsNotification?.Invoke(this, new AdsNotificationEventArgs(handle, stream, 0));
         }
     }
 }

@@ -31,16 +31,12 @@ namespace TwinCAT.TypeSystem
         IEnumerable<ISymbol> Symbols { get; }
     }
 
+    /// <summary>Accepted; the simulated target always gives its flat symbol table.</summary>
     public class SymbolLoaderSettings
     {
         public SymbolLoaderSettings(SymbolsLoadMode mode, ValueAccessMode valueAccessMode)
         {
-            SymbolsLoadMode = mode;
-            ValueAccessMode = valueAccessMode;
         }
-
-        public SymbolsLoadMode SymbolsLoadMode { get; private set; }
-        public ValueAccessMode ValueAccessMode { get; private set; }
     }
 }
 

@@ -16,14 +16,9 @@ namespace TwinCAT
 
     public class ConnectionStateChangedEventArgs : EventArgs
     {
-        public ConnectionStateChangedEventArgs(ConnectionState newState, ConnectionState oldState)
-        {
-            NewState = newState;
-            OldState = oldState;
-        }
+        public ConnectionStateChangedEventArgs(ConnectionState newState) { NewState = newState; }
 
         public ConnectionState NewState { get; private set; }
-        public ConnectionState OldState { get; private set; }
     }
 }
 
@@ -52,7 +47,6 @@ namespace TwinCAT.Ads
     public struct StateInfo
     {
         public AdsState AdsState;
-        public short DeviceState;
     }
 
     public class AdsStateChangedEventArgs : EventArgs
@@ -64,33 +58,26 @@ namespace TwinCAT.Ads
 
     public class AdsNotificationEventArgs : EventArgs
     {
-        public AdsNotificationEventArgs(int notificationHandle, AdsStream dataStream, int offset, object userData)
+        public AdsNotificationEventArgs(int notificationHandle, AdsStream dataStream, int offset)
         {
             NotificationHandle = notificationHandle;
             DataStream = dataStream;
             Offset = offset;
-            UserData = userData;
         }
 
         public int NotificationHandle { get; private set; }
         public AdsStream DataStream { get; private set; }
         public int Offset { get; private set; }
-        public object UserData { get; private set; }
     }
 
     public class AdsNotificationErrorEventArgs : EventArgs
     {
-        public AdsNotificationErrorEventArgs(Exception exception) { Exception = exception; }
-
-        public Exception Exception { get; private set; }
     }
 
-    /// <summary>An ADS error code returned by the simulated target.</summary>
+    /// <summary>An ADS error of the simulated target.</summary>
     public class AdsErrorException : Exception
     {
-        public AdsErrorException(string message, int errorCode) : base(message) { ErrorCode = errorCode; }
-
-        public int ErrorCode { get; private set; }
+        public AdsErrorException(string message) : base(message) { }
     }
 
     /// <summary>Holds the bytes of one variable, as the PLC sends them.</summary>
