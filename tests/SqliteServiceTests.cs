@@ -39,9 +39,15 @@ namespace HMI.Tests
         [Fact]
         public void LoginOfSeededUserRaisesItsNameAndLevel()
         {
-            Assert.True(service.Login("Technologist", "333"));
+            // The editor made the project folder; the runner opens it with its own service.
+            var runner = new SqliteService();
+            var runnerChanges = new List<UserChangeEvent>();
+            runner.UserChanged += (s, e) => runnerChanges.Add(e);
+            runner.OpenProject(path);
 
-            var change = Assert.Single(changes);
+            Assert.True(runner.Login("Technologist", "333"));
+
+            var change = Assert.Single(runnerChanges);
             Assert.Equal("Technologist", change.UserName);
             Assert.Equal(UserLevels.Technologist, change.userLevels);
         }

@@ -121,6 +121,20 @@ namespace HMI.Tests
             Assert.Equal(BitConverter.GetBytes((short)7), plc.GetBytes("MAIN.Level"));
         }
 
+        [Fact]
+        public void SymbolAddedAfterConnectIsReportedAfterTheReload()
+        {
+            service.Add(device);
+
+            // The PLC gets a new program: its symbol table changes while the client is connected.
+            plc.AddSymbol("MAIN.Speed", "DINT", Group, 10, 4);
+            plc.SetValue("MAIN.Speed", 1500);
+            plc.SetValue("MAIN.Level", (short)8);
+
+            Assert.Equal(1500, Last("MAIN.Speed"));
+            Assert.Equal((short)8, Last("MAIN.Level"));
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("5.0.0.0.1.1")]

@@ -254,9 +254,10 @@ namespace DP_BeckhoffTwincat3_Runner
         {
             // The previous UserName is logged as the actor, and the attempted name goes into the
             // detail column.
+            string previousUser = UserName;
             bool log = sqliteService.Login(e.UserName, e.Password);
-            if (log) sqliteService.AddUserJournal(UserName, "User logged.", e.UserName);
-            else sqliteService.AddUserJournal(UserName, "User failed login.", e.UserName);
+            if (log) sqliteService.AddUserJournal(previousUser, "User logged.", e.UserName);
+            else sqliteService.AddUserJournal(previousUser, "User failed login.", e.UserName);
             UserJournalRefresh();
         }
         private void WorkSpace_WriteChange(object sender, WriteDataChangeEvent e)

@@ -1,11 +1,14 @@
 // Stand-in for a Beckhoff PLC: a simulated ADS target registered by AmsNetId in this process, with its
 // run state, its link and a symbol table whose values it holds as little-endian bytes. Tests set it up
-// and change its values as the PLC program would.
+// and change its values as the PLC program would; a started program gets the targets of the file that
+// the environment variable ADS_SIMULATION names (see Simulation.xml beside this file).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using TwinCAT.Ads.TypeSystem;
 using TwinCAT.TypeSystem;
 
@@ -13,7 +16,9 @@ namespace TwinCAT.Ads
 {
     public class SimulatedTarget
     {
+        private const long FileIndexGroup = 0x4020;
         private static readonly Dictionary<string, SimulatedTarget> targets = new Dictionary<string, SimulatedTarget>();
+        private static readonly Lazy<bool> fileLoaded = new Lazy<bool>(LoadFile);
 
         private readonly List<Symbol> symbols = new List<Symbol>();
         private readonly List<TcAdsClient> clients = new List<TcAdsClient>();
@@ -32,8 +37,59 @@ namespace TwinCAT.Ads
 
         internal static SimulatedTarget Find(string amsNetId)
         {
-            if (amsNetId == null) return null;
+            if (amsNetId == null || !fileLoaded.Value) return null;
             lock (targets) return targets.TryGetValue(amsNetId, out SimulatedTarget target) ? target : null;
+        }
+
+        /// <summary>
+        /// Registers the targets of the file that ADS_SIMULATION names, if any: index offsets are
+        /// given out in file order, values are read with the invariant culture.
+        /// </summary>
+        private static bool LoadFile()
+        {
+            string file = Environment.GetEnvironmentVariable("ADS_SIMULATION");
+            if (string.IsNullOrEmpty(file)) return true;
+            foreach (XElement element in XElement.Load(file).Elements("Target"))
+            {
+                SimulatedTarget target = Register((string)element.Attribute("AmsNetId"));
+                target.adsState = (AdsState)Enum.Parse(typeof(AdsState), (string)element.Attribute("AdsState") ?? "Run");
+                long offset = 0;
+                foreach (XElement symbol in element.Elements("Symbol"))
+                {
+                    string path = (string)symbol.Attribute("Path"), type = (string)symbol.Attribute("Type"), value = (string)symbol.Attribute("Value");
+                    int size = (int)symbol.Attribute("Size");
+                    int? count = (int?)symbol.Attribute("Count");
+                    if (count == null)
+                        target.AddSymbol(path, type, FileIndexGroup, offset, size);
+                    else
+                        target.AddArray(path, type, size, count.Value, FileIndexGroup, offset);
+                    if (value != null)
+                        target.SetValue(path, count == null ? Parse(type, value) : value.Split(',').Select(v => Parse(type, v.Trim())).ToArray());
+                    offset += size * (count ?? 1);
+                }
+            }
+            return true;
+        }
+
+        private static object Parse(string type, string text)
+        {
+            CultureInfo invariant = CultureInfo.InvariantCulture;
+            switch (type.ToUpperInvariant())
+            {
+                case "BOOL": return bool.Parse(text);
+                case "BYTE": case "USINT": return byte.Parse(text, invariant);
+                case "SINT": return sbyte.Parse(text, invariant);
+                case "WORD": case "UINT": return ushort.Parse(text, invariant);
+                case "INT": return short.Parse(text, invariant);
+                case "DWORD": case "UDINT": return uint.Parse(text, invariant);
+                case "DINT": return int.Parse(text, invariant);
+                case "REAL": return float.Parse(text, invariant);
+                case "LREAL": return double.Parse(text, invariant);
+                case "STRING": return text;
+                case "TIME": return TimeSpan.Parse(text, invariant);
+                case "DATE": return DateTime.Parse(text, invariant);
+                default: throw new ArgumentException("No PLC type " + type);
+            }
         }
 
         /// <summary>Setting it raises AdsStateChanged on every connected client.</summary>
@@ -63,7 +119,7 @@ namespace TwinCAT.Ads
         /// <summary>Adds a variable of an IEC type such as INT, REAL, BOOL or STRING.</summary>
         public void AddSymbol(string instancePath, string typeName, long indexGroup, long indexOffset, int byteSize)
         {
-            lock (symbols) symbols.Add(NewSymbol(instancePath, typeName, DataTypeCategory.Primitive, indexGroup, indexOffset, byteSize));
+            Add(NewSymbol(instancePath, typeName, DataTypeCategory.Primitive, indexGroup, indexOffset, byteSize));
         }
 
         /// <summary>Adds an array of count elements of an IEC type, each elementSize bytes long.</summary>
@@ -72,7 +128,14 @@ namespace TwinCAT.Ads
             Symbol array = NewSymbol(instancePath, "ARRAY [0.." + (count - 1) + "] OF " + elementType, DataTypeCategory.Array, indexGroup, indexOffset, elementSize * count);
             for (int i = 0; i < count; i++)
                 array.SubSymbols.Add(NewSymbol(instancePath + "[" + i + "]", elementType, DataTypeCategory.Primitive, indexGroup, indexOffset + i * elementSize, elementSize));
-            lock (symbols) symbols.Add(array);
+            Add(array);
+        }
+
+        /// <summary>A changed symbol table raises AdsSymbolVersionChanged on every connected client, as a PLC does after a download.</summary>
+        private void Add(Symbol symbol)
+        {
+            lock (symbols) symbols.Add(symbol);
+            foreach (var client in Clients()) client.RaiseAdsSymbolVersionChanged();
         }
 
         /// <summary>Changes a value as the PLC program would; clients with a notification on it are told.</summary>

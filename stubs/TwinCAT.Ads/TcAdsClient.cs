@@ -129,6 +129,11 @@ namespace TwinCAT.Ads
                 Notify(entry.Key, symbol, entry.Value.Value);
         }
 
+        internal void RaiseAdsSymbolVersionChanged()
+        {
+            AdsSymbolVersionChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         internal void RaiseAdsStateChanged(AdsState state)
         {
             AdsStateChanged?.Invoke(this, new AdsStateChangedEventArgs(new StateInfo { AdsState = state }));
