@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -5,7 +6,8 @@ using System.Linq;
 namespace ObjectLibrary
 {
     /// <summary>
-    /// Keeps the selected items of one workspace and their IsSelected flags in step. PropertyChanged
+    /// Keeps the selected items of one workspace and their IsSelected flags in step. A grouped item
+    /// is selected, added and removed together with every element of its group. PropertyChanged
     /// is raised after every change, so listeners can republish LastSelected.
     /// </summary>
     public class SelectionService : INotifyPropertyChanged
@@ -35,20 +37,25 @@ namespace ObjectLibrary
         public void SelectItem(ISelectable item)
         {
             Clear();
-            Add(item);
+            foreach (ISelectable member in WithGroup(item))
+                Add(member);
             Changed();
         }
 
         public void AddToSelection(ISelectable item)
         {
-            Add(item);
+            foreach (ISelectable member in WithGroup(item))
+                Add(member);
             Changed();
         }
 
         public void RemoveFromSelection(ISelectable item)
         {
-            item.IsSelected = false;
-            CurrentSelection.Remove(item);
+            foreach (ISelectable member in WithGroup(item))
+            {
+                member.IsSelected = false;
+                CurrentSelection.Remove(member);
+            }
             Changed();
         }
 
@@ -64,6 +71,19 @@ namespace ObjectLibrary
             foreach (ISelectable item in workSpace.Children.OfType<ISelectable>())
                 Add(item);
             Changed();
+        }
+
+        /// <summary>
+        /// The other elements of the workspace with the item's non-empty ParentID, then the item
+        /// itself, so that it stays LastSelected.
+        /// </summary>
+        private IEnumerable<ISelectable> WithGroup(ISelectable item)
+        {
+            Guid group = (item as IGroupable)?.ParentID ?? Guid.Empty;
+            if (group != Guid.Empty)
+                foreach (ISelectable member in workSpace.Children.OfType<IGroupable>().Where(m => m.ParentID == group && m != item).OfType<ISelectable>())
+                    yield return member;
+            yield return item;
         }
 
         private void Add(ISelectable item)

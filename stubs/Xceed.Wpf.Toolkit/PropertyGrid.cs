@@ -2,7 +2,7 @@
 // the Attributes namespace that the controls import.
 namespace Xceed.Wpf.Toolkit.PropertyGrid.Editors
 {
-    /// <summary>Named by [Editor] on list properties; the stand-in grid edits no collections.</summary>
+    /// <summary>Named by [Editor] on list properties; the stand-in grid edits them as a plain list.</summary>
     public class CollectionEditor
     {
     }
