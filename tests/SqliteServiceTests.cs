@@ -18,7 +18,9 @@ namespace HMI.Tests
         {
             Directory.CreateDirectory(path);
             service.UserChanged += (s, e) => changes.Add(e);
-            service.CreateProject(path);
+            // The editor makes the project folder; the runner opens it with its own service.
+            new SqliteService().CreateProject(path);
+            service.OpenProject(path);
         }
 
         public void Dispose()
@@ -39,15 +41,9 @@ namespace HMI.Tests
         [Fact]
         public void LoginOfSeededUserRaisesItsNameAndLevel()
         {
-            // The editor made the project folder; the runner opens it with its own service.
-            var runner = new SqliteService();
-            var runnerChanges = new List<UserChangeEvent>();
-            runner.UserChanged += (s, e) => runnerChanges.Add(e);
-            runner.OpenProject(path);
+            Assert.True(service.Login("Technologist", "333"));
 
-            Assert.True(runner.Login("Technologist", "333"));
-
-            var change = Assert.Single(runnerChanges);
+            var change = Assert.Single(changes);
             Assert.Equal("Technologist", change.UserName);
             Assert.Equal(UserLevels.Technologist, change.userLevels);
         }

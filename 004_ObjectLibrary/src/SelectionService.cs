@@ -37,9 +37,7 @@ namespace ObjectLibrary
         public void SelectItem(ISelectable item)
         {
             Clear();
-            foreach (ISelectable member in WithGroup(item))
-                Add(member);
-            Changed();
+            AddToSelection(item);
         }
 
         public void AddToSelection(ISelectable item)

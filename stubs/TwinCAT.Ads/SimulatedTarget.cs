@@ -18,12 +18,16 @@ namespace TwinCAT.Ads
     {
         private const long FileIndexGroup = 0x4020;
         private static readonly Dictionary<string, SimulatedTarget> targets = new Dictionary<string, SimulatedTarget>();
-        private static readonly Lazy<bool> fileLoaded = new Lazy<bool>(LoadFile);
 
         private readonly List<Symbol> symbols = new List<Symbol>();
         private readonly List<TcAdsClient> clients = new List<TcAdsClient>();
         private AdsState adsState = AdsState.Run;
         private bool connected = true;
+
+        static SimulatedTarget()
+        {
+            LoadFile();
+        }
 
         public static SimulatedTarget Register(string amsNetId)
         {
@@ -37,18 +41,19 @@ namespace TwinCAT.Ads
 
         internal static SimulatedTarget Find(string amsNetId)
         {
-            if (amsNetId == null || !fileLoaded.Value) return null;
+            if (amsNetId == null) return null;
             lock (targets) return targets.TryGetValue(amsNetId, out SimulatedTarget target) ? target : null;
         }
 
         /// <summary>
-        /// Registers the targets of the file that ADS_SIMULATION names, if any: index offsets are
-        /// given out in file order, values are read with the invariant culture.
+        /// Registers the targets of the file that ADS_SIMULATION names, if any, before the first
+        /// target is looked up: index offsets are given out in file order, values are read with the
+        /// invariant culture.
         /// </summary>
-        private static bool LoadFile()
+        private static void LoadFile()
         {
             string file = Environment.GetEnvironmentVariable("ADS_SIMULATION");
-            if (string.IsNullOrEmpty(file)) return true;
+            if (string.IsNullOrEmpty(file)) return;
             foreach (XElement element in XElement.Load(file).Elements("Target"))
             {
                 SimulatedTarget target = Register((string)element.Attribute("AmsNetId"));
@@ -68,7 +73,6 @@ namespace TwinCAT.Ads
                     offset += size * (count ?? 1);
                 }
             }
-            return true;
         }
 
         private static object Parse(string type, string text)

@@ -55,17 +55,18 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         private FrameworkElement Editor(PropertyInfo property)
         {
             bool writable = property.SetMethod != null && property.SetMethod.IsPublic;
+            Binding binding = new Binding(property.Name) { Source = SelectedObject, Mode = writable ? BindingMode.TwoWay : BindingMode.OneWay };
             EditorTemplateDefinition definition = EditorDefinitions.FirstOrDefault(d => d.TargetProperties.Contains(property.Name));
             if (definition != null)
             {
                 PropertyItem item = new PropertyItem();
-                BindingOperations.SetBinding(item, PropertyItem.ValueProperty, new Binding(property.Name) { Source = SelectedObject, Mode = writable ? BindingMode.TwoWay : BindingMode.OneWay });
+                BindingOperations.SetBinding(item, PropertyItem.ValueProperty, binding);
                 return new ContentPresenter { Content = item, ContentTemplate = definition.EditingTemplate };
             }
             if (property.GetCustomAttribute<EditorAttribute>()?.EditorTypeName == typeof(CollectionEditor).AssemblyQualifiedName)
                 return new DataGrid { ItemsSource = property.GetValue(SelectedObject) as IList, CanUserAddRows = true, CanUserDeleteRows = true, MaxHeight = 200 };
             TextBox text = new TextBox { IsReadOnly = !writable };
-            text.SetBinding(TextBox.TextProperty, new Binding(property.Name) { Source = SelectedObject, Mode = writable ? BindingMode.TwoWay : BindingMode.OneWay });
+            text.SetBinding(TextBox.TextProperty, binding);
             return text;
         }
     }
