@@ -86,13 +86,19 @@ namespace HMI.Tests
         }
 
         [Fact]
-        public void WriteIsConvertedToTheTypeLastReceivedAndComesBack()
+        public void WriteIsConvertedToThePlcTypeAndComesBack()
         {
             service.Add(device);
 
             service.WriteData(device, "MAIN.Level", 42.0);
             service.WriteData(device, "MAIN.Temperature", 3);
+            plc.AddSymbol("MAIN.Step", "SINT", Group, 10, 1);
+            plc.AddSymbol("MAIN.Runtime", "TIME", Group, 11, 4);
+            service.WriteData(device, "MAIN.Step", -5.0);
+            service.WriteData(device, "MAIN.Runtime", 1500.0);
 
+            Assert.Equal(new byte[] { 251 }, plc.GetBytes("MAIN.Step"));
+            Assert.Equal(BitConverter.GetBytes(1500u), plc.GetBytes("MAIN.Runtime"));
             Assert.Equal(BitConverter.GetBytes((short)42), plc.GetBytes("MAIN.Level"));
             Assert.Equal((short)42, Last("MAIN.Level"));
             Assert.Equal(3f, Last("MAIN.Temperature"));

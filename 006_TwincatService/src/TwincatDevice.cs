@@ -259,6 +259,7 @@ namespace TwincatService
         {
             try
             {
+                timer.Enabled = false;
                 // Notifications are deleted only while the link is up and the controller is
                 // running. Otherwise the client is closed directly.
                 if (ConnectionState == ConnectionState.Connected && AdsState == AdsState.Run)
@@ -348,24 +349,27 @@ namespace TwincatService
                     var c = Variables.Single(x => x.VariableName == VariableName);
                     
                     object value;
-                    // The target type comes from the last received value. Before the first
-                    // notification Data is null, so obj is written unconverted.
-                    if (c.Data is float)
+                    // The target type is the variable's PLC type (an array's element type), so the
+                    // value keeps the variable's size, also before the first notification.
+                    string type = c.VariableType.ToLower();
+                    if (type == "real")
                         value = Convert.ToSingle(obj);
-                    else if (c.Data is double)
+                    else if (type == "lreal")
                         value = Convert.ToDouble(obj);
-                    else if (c.Data is System.Int16)
+                    else if (type == "int")
                         value = Convert.ToInt16(obj);
-                    else if (c.Data is System.Int32)
+                    else if (type == "dint")
                         value = Convert.ToInt32(obj);
-                    else if (c.Data is System.UInt16)
+                    else if (type == "uint" || type == "word")
                         value = Convert.ToUInt16(obj);
-                    else if (c.Data is System.UInt32)
+                    else if (type == "udint" || type == "dword" || type == "time" || type == "date")
                         value = Convert.ToUInt32(obj);
-                    else if (c.Data is bool)
+                    else if (type == "bool")
                         value = Convert.ToBoolean(obj);
-                    else if (c.Data is byte)
+                    else if (type == "byte" || type == "usint")
                         value = Convert.ToByte(obj);
+                    else if (type == "sint")
+                        value = Convert.ToSByte(obj);
                     else
                         value = obj;
                     // The value is written by index group and offset rather than by symbol name.
