@@ -66,6 +66,14 @@ namespace HMI.Tests
         }
 
         [Fact]
+        public void CreatingAnExistingProjectFailsAndAddsNoUsers()
+        {
+            Assert.ThrowsAny<SQLiteException>(() => new SqliteService().CreateProject(path));
+
+            Assert.Equal(4, Count(Path.Combine(path, "DB", "data.sqlite"), "select count(*) from Users"));
+        }
+
+        [Fact]
         public void JournalsAddTheirRows()
         {
             service.AddUserJournal("Admin", "User logged.", "Operator");

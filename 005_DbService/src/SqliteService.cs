@@ -57,20 +57,20 @@ namespace DbService
                 sQLiteConnection.Open();
                 string sql = "create table Users (id INTEGER PRIMARY KEY AUTOINCREMENT,Name varchar(50), Password varchar(100), UserLevel int)";
                 SQLiteCommand command = new SQLiteCommand(sql, sQLiteConnection);
-                command.ExecuteNonQueryAsync();
+                command.ExecuteNonQuery();
 
 
                 sql = "insert into Users (Name, Password, UserLevel) values ('Operator', '111', 1)" + ",('Technician', '222', 2)" + ",('Technologist', '333', 3)" + ",('Admin', '999', 4)";
                 command = new SQLiteCommand(sql, sQLiteConnection);
-                command.ExecuteNonQueryAsync();
+                command.ExecuteNonQuery();
 
                 sql = "create table UserJournal (id INTEGER PRIMARY KEY AUTOINCREMENT,UserName varchar(255), DateTime varchar(255), Description varchar(255), New varchar(100))";
                 command = new SQLiteCommand(sql, sQLiteConnection);
-                command.ExecuteNonQueryAsync();
+                command.ExecuteNonQuery();
 
                 sql = "create table ProcessJournal (id INTEGER PRIMARY KEY AUTOINCREMENT,UserName varchar(255), DateTime varchar(255), Description varchar(255))";
                 command = new SQLiteCommand(sql, sQLiteConnection);
-                command.ExecuteNonQueryAsync();
+                command.ExecuteNonQuery();
 
                 sQLiteConnection.Close();
 
@@ -94,11 +94,11 @@ namespace DbService
 
                     sQLiteConnection.Open();
                     string sql = "select Name, UserLevel from Users where Name = @name and Password = @password";
-                    SQLiteCommand command = new SQLiteCommand(sql, sQLiteConnection);
+                    using SQLiteCommand command = new SQLiteCommand(sql, sQLiteConnection);
                     command.Parameters.AddWithValue("@name", UserName);
                     command.Parameters.AddWithValue("@password", Password);
                     string LogByUserName = "";
-                    SQLiteDataReader reader = command.ExecuteReader();
+                    using SQLiteDataReader reader = command.ExecuteReader();
                     while (reader.Read())
                     {
                         LogByUserName = (string)reader[0];
@@ -127,9 +127,9 @@ namespace DbService
 
                 sQLiteConnection.Open();
 
-                SQLiteCommand command = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY 1", sQLiteConnection);
+                using SQLiteCommand command = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY 1", sQLiteConnection);
 
-                SQLiteDataReader reader = command.ExecuteReader();
+                using SQLiteDataReader reader = command.ExecuteReader();
                 while (reader.Read())
                 {
                     if ((string)reader[0] != "sqlite_sequence")
