@@ -33,7 +33,7 @@ namespace ModuleWorkSpace
         /// <summary>
         /// The workspace of the most recently selected WorkSpace tab. Selecting a tab of another
         /// kind does not clear it, so device state updates and the Paste check keep using the last
-        /// workspace shown.
+        /// workspace shown. With no tab left it is null.
         /// </summary>
         WorkSpace workSpace;
 
@@ -101,9 +101,13 @@ namespace ModuleWorkSpace
         /// </summary>
         private void Properties()
         {
-            // With no selection, the properties panel is cleared and the toolbox falls back to
-            // None.
+            // The handler follows the shown workspace, so it is attached to one page at a time.
+            if (workSpace != null)
+                workSpace.SelectionService.PropertyChanged -= SelectionService_PropertyChanged;
+            // With no selection, the properties panel is cleared, the toolbox falls back to None
+            // and no workspace is kept for Paste.
             if (!(TabIndex > -1)){
+                workSpace = null;
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(null));
                 _ea.GetEvent<ToolboxEA>().Publish(TabTyp.None);
                 return;
@@ -265,11 +269,15 @@ namespace ModuleWorkSpace
         {
             // The command parameter must be the Tab to close. Any other type throws on the cast.
             Tab t = (Tab)param;
-            // The index moves one step down before the removal, so Properties() runs while the
-            // closing tab is still in the list. Closing the only tab at index 0 leaves -1, the
+            // Closing the selected tab selects the previous one, or the next one when it is the
+            // first, before the removal, so Properties() runs while the closing tab is still in
+            // the list. Then the index follows that tab. Closing the only tab leaves -1, the
             // no-tab state.
-            TabIndex -= 1;
+            int index = Tabs.IndexOf(t);
+            Tab next = index != TabIndex ? Tabs.ElementAtOrDefault(TabIndex) : Tabs.ElementAtOrDefault(index > 0 ? index - 1 : 1);
+            TabIndex = Tabs.IndexOf(next);
             Tabs.Remove(t);
+            TabIndex = Tabs.IndexOf(next);
         }
 
         void CloseAllTab_Execute(object param)
