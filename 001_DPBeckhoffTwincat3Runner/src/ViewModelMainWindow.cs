@@ -45,11 +45,11 @@ namespace DP_BeckhoffTwincat3_Runner
         }
         public void Load()
         {
-            // Any exception here is swallowed. DesignSpace can then stay null, and MainWindow
-            // shows a message instead of the layout.
+            // Any exception here is swallowed and DesignSpace is then null, so MainWindow shows a
+            // message instead of a layout without menu, data, device or user handlers.
             try
             {
-                RegistryKey rkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DRATEREX\StartUp");
+                using RegistryKey rkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DRATEREX\StartUp");
                 // If the key is absent, nothing is loaded and DesignSpace stays null.
                 if (rkey != null)
                 {
@@ -69,7 +69,7 @@ namespace DP_BeckhoffTwincat3_Runner
                 tCService.DataChanged += TCService_DataChanged;
                 tCService.DeviceChanged += TCService_DeviceChanged;
             }
-            catch { }
+            catch { DesignSpace = null; }
         }
 
         /// <summary>
