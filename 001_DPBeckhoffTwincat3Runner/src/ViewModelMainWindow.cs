@@ -116,8 +116,8 @@ namespace DP_BeckhoffTwincat3_Runner
                 if (WorkSpace.Element("WorkSpace").Element("Type").Value == designSpace.GetType().AssemblyQualifiedName)
                 {
                     designSpace.ScreenName = WorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                    designSpace.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value);
-                    designSpace.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value);
+                    designSpace.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    designSpace.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
                     designSpace.BackColor = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("BackColor").Value);
                     designSpace.Border_Color = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("Border_Color").Value);
                     // Turns off drag and drop on the design surface at runtime.
@@ -148,8 +148,8 @@ namespace DP_BeckhoffTwincat3_Runner
                 if (MenuWorkSpace.Element("WorkSpace").Element("Type").Value == menuSpace1.GetType().AssemblyQualifiedName)
                 {
                     menuSpace1.ScreenName = MenuWorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                    menuSpace1.Width = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Width").Value);
-                    menuSpace1.Height = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Height").Value);
+                    menuSpace1.Width = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    menuSpace1.Height = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
                     menuSpace1.BackColor = (Color)ColorConverter.ConvertFromString(MenuWorkSpace.Element("WorkSpace").Element("BackColor").Value);
                     menuSpace1.Border_Color = (Color)ColorConverter.ConvertFromString(MenuWorkSpace.Element("WorkSpace").Element("Border_Color").Value);
 
@@ -216,8 +216,8 @@ namespace DP_BeckhoffTwincat3_Runner
                     if (WorkSpace.Element("WorkSpace").Element("Type").Value == screen.GetType().AssemblyQualifiedName)
                     {
                         screen.ScreenName = WorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                        screen.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value);
-                        screen.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value);
+                        screen.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                        screen.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
                         screen.BackColor = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("BackColor").Value);
                         screen.Border_Color = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("Border_Color").Value);
                     }

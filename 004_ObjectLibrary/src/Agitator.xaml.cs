@@ -36,7 +36,7 @@ namespace ObjectLibrary
 
         /// <summary>
         /// Prepares the fault blink timer, which stays stopped until ReadErrorValue turns true.
-        /// color starts as the initial white, so stopping before any tick restores white.
+        /// color starts as the initial white; stopping restores it only after a red tick.
         /// </summary>
         public Agitator()
         {
@@ -247,8 +247,8 @@ namespace ObjectLibrary
                     // BackColor unchanged.
                     if (RunColor.Any(x => x.Value == Convert.ToInt32(value)))
                     {
-                        // Single throws if two entries share the same Value.
-                        ValueColor color = RunColor.Single(x => x.Value == Convert.ToInt32(value));
+                        // With two entries sharing the Value, the first one counts.
+                        ValueColor color = RunColor.First(x => x.Value == Convert.ToInt32(value));
                         BackColor = color.Color;
                     }
 
@@ -275,8 +275,10 @@ namespace ObjectLibrary
                     else
                     {
                         timer.Stop();
-                        // Ends on the saved colour even if the last tick left BackColor red.
-                        BackColor = color;
+                        // Ends on the saved colour when the last tick left BackColor red; a colour
+                        // set by ReadValue without a blink stays.
+                        if (BackColor == Colors.Red)
+                            BackColor = color;
                     }
 
                     Changed("ReadErrorValue");

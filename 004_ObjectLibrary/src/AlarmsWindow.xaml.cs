@@ -54,8 +54,8 @@ namespace ObjectLibrary
             using (sQLiteConnection = new SQLiteConnection(ConnectionString))
             {
                 sQLiteConnection.Open();
-                SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY 1", sQLiteConnection);
-                SQLiteDataReader Reader = sQLiteCommand.ExecuteReader();
+                using SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY 1", sQLiteConnection);
+                using SQLiteDataReader Reader = sQLiteCommand.ExecuteReader();
 
                 while (Reader.Read())
                     if ((string)Reader[0] != "sqlite_sequence")
@@ -91,7 +91,14 @@ namespace ObjectLibrary
                             SQLiteCommand sQLiteCommand = new SQLiteCommand("update " + QuoteName(TableComboBox.SelectedValue.ToString()) + " SET " + e.Column.Header.ToString() + " = @value where id = @id", sQLiteConnection);
                             sQLiteCommand.Parameters.AddWithValue("@value", row.ToString());
                             sQLiteCommand.Parameters.AddWithValue("@id", DataRow["id"]);
-                            sQLiteCommand.ExecuteNonQueryAsync();
+                            try
+                            {
+                                sQLiteCommand.ExecuteNonQuery();
+                            }
+                            catch (SQLiteException ex)
+                            {
+                                MessageBox.Show(ex.Message);
+                            }
                             sQLiteConnection.Close();
                         }
                     }
@@ -126,7 +133,14 @@ namespace ObjectLibrary
             {
                 sQLiteConnection.Open();
                 SQLiteCommand sQLiteCommand = new SQLiteCommand("insert into " + QuoteName(TableComboBox.SelectedValue.ToString()) + "(Description, IO, AlarmLevel) values ('CoCaCoLa', 'DI1', "+(int)AlarmsLevel.Information+")", sQLiteConnection);
-                sQLiteCommand.ExecuteNonQueryAsync();
+                try
+                {
+                    sQLiteCommand.ExecuteNonQuery();
+                }
+                catch (SQLiteException ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
                 sQLiteConnection.Close();
             }
 
@@ -143,7 +157,14 @@ namespace ObjectLibrary
                     string SQLcmd = "create table if not exists " + QuoteName(AlarmName.Text) + " (id INTEGER PRIMARY KEY AUTOINCREMENT,Description varchar(255), IO varchar(100), AlarmLevel int)";
                     SQLiteCommand sQLiteCommand = new SQLiteCommand(SQLcmd, sQLiteConnection);
 
-                    sQLiteCommand.ExecuteNonQueryAsync();
+                    try
+                    {
+                        sQLiteCommand.ExecuteNonQuery();
+                    }
+                    catch (SQLiteException ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
                     sQLiteConnection.Close();
                 }
 

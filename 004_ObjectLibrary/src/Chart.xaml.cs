@@ -28,6 +28,7 @@ namespace ObjectLibrary
             SeriesCollection = new SeriesCollection();
             timer = new DispatcherTimer();
             timer.Tick += timer_Tick;
+            timer.Interval = TimeSpan.FromSeconds(Period);
 
             // X is plotted in DateTime ticks, so AxisStep, AxisUnit, AxisMin and AxisMax are all
             // in ticks as well (one second is 10,000,000 ticks).
@@ -40,7 +41,7 @@ namespace ObjectLibrary
 
             ChartValues = new ChartValues<MeasureModel>();
             //lets set how to display the X Labels
-            DateTimeFormatter = value => new DateTime((long)value).ToString("hh:mm");
+            DateTimeFormatter = value => new DateTime((long)value).ToString("HH:mm");
             //AxisStep forces the distance between each separator in the X axis
             AxisStep = TimeSpan.FromMinutes(5).Ticks;
             //AxisUnit lets the axis know that we are plotting minutes
@@ -209,8 +210,7 @@ namespace ObjectLibrary
         public int Period
         {
             get { return _Period; }
-            // Period is in seconds. The field default never reaches timer.Interval, so the
-            // interval stays zero and the timer cannot start until this setter runs. Zero keeps it
+            // Period is in seconds; the constructor applies the default. Zero keeps the timer
             // from starting.
             set { _Period = value; timer.Interval = TimeSpan.FromSeconds(Period); Changed("Period"); }
         }
@@ -243,9 +243,12 @@ namespace ObjectLibrary
             set
             {
                 // A new collection rebuilds every series empty, so all plotted history is dropped.
+                // Later changes to the new collection rebuild them as well.
                 if (ChartLines != value)
                 {
+                    ChartLines.CollectionChanged -= ChartLines_CollectionChanged;
                     _ChartLines = value;
+                    ChartLines.CollectionChanged += ChartLines_CollectionChanged;
                     SeriesCollection.Clear();
                     Series.Clear();
                     foreach (ReadColor line in ChartLines)

@@ -50,12 +50,12 @@ namespace ObjectLibrary
                     if (double.IsNaN(left)) left = 0;
                     if (double.IsNaN(top)) top = 0;
 
-                    // The right and bottom edges are checked with the dragged item's size for
-                    // every selected item. An item that would cross them keeps its position on
-                    // that axis.
-                    if (left + deltaHorizontal + designerItem.Width < workSpace.ActualWidth)
+                    // The right and bottom edges are checked with each selected item's own
+                    // rendered size. An item that would cross them keeps its position on that
+                    // axis.
+                    if (left + deltaHorizontal + item.ActualWidth < workSpace.ActualWidth)
                         Canvas.SetLeft(item, left + deltaHorizontal);
-                    if (top + deltaVertical + designerItem.Height < workSpace.ActualHeight)
+                    if (top + deltaVertical + item.ActualHeight < workSpace.ActualHeight)
                         Canvas.SetTop(item, top + deltaVertical);
                 }
 

@@ -411,7 +411,7 @@ namespace ObjectLibrary
                     {
                         sQLiteConnection.Open();
                         // LIMIT 100 caps the grid at 100 rows, so older entries are not shown.
-                        SQLiteCommand command = new SQLiteCommand("select * from UserJournal ORDER BY DateTime Desc LIMIT 100", sQLiteConnection);
+                        using SQLiteCommand command = new SQLiteCommand("select * from UserJournal ORDER BY DateTime Desc LIMIT 100", sQLiteConnection);
                         using (SQLiteDataReader dr = command.ExecuteReader())
                         {
                             while (dr.Read())
@@ -458,7 +458,7 @@ namespace ObjectLibrary
                     try
                     {
                         sQLiteConnection.Open();
-                        SQLiteCommand command = new SQLiteCommand("select * from ProcessJournal ORDER BY DateTime Desc LIMIT 100", sQLiteConnection);
+                        using SQLiteCommand command = new SQLiteCommand("select * from ProcessJournal ORDER BY DateTime Desc LIMIT 100", sQLiteConnection);
                         using (SQLiteDataReader dr = command.ExecuteReader())
                         {
                             while (dr.Read())

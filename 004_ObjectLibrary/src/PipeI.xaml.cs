@@ -137,9 +137,9 @@ namespace ObjectLibrary
                     // null gives 0 and 2.6 becomes 3.
                     if (RunColor.Any(x => x.Value == System.Convert.ToInt32(value)))
                     {
-                        // Single throws when two entries share a Value, so RunColor values must be
-                        // distinct. With no match, BackColor keeps its previous colour.
-                        var valueColor = RunColor.Single(x => x.Value == System.Convert.ToInt32(value));
+                        // When two entries share a Value, the first one counts. With no match,
+                        // BackColor keeps its previous colour.
+                        var valueColor = RunColor.First(x => x.Value == System.Convert.ToInt32(value));
                         BackColor = valueColor.Color;
                     }
 

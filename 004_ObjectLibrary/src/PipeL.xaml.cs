@@ -136,9 +136,9 @@ namespace ObjectLibrary
                     // passes. Otherwise Convert.ToInt32 applies: null yields 0 and 1.6 yields 2.
                     if (RunColor.Any(x => x.Value == System.Convert.ToInt32(value)))
                     {
-                        // Single throws if two entries share a Value, so RunColor values must be
-                        // unique. Without a match, BackColor keeps its previous colour.
-                        var valueColor = RunColor.Single(x => x.Value == System.Convert.ToInt32(value));
+                        // If two entries share a Value, the first one counts. Without a match,
+                        // BackColor keeps its previous colour.
+                        var valueColor = RunColor.First(x => x.Value == System.Convert.ToInt32(value));
                         BackColor = valueColor.Color;
                     }
 

@@ -137,10 +137,9 @@ namespace ObjectLibrary
                     // gives 0 and 3.7 gives 4.
                     if (RunColor.Any(x => x.Value == System.Convert.ToInt32(value)))
                     {
-                        // Single throws when more than one entry has the same Value, so RunColor
-                        // values must be distinct. With no match, BackColor keeps its previous
-                        // colour.
-                        var valueColor = RunColor.Single(x => x.Value == System.Convert.ToInt32(value));
+                        // When more than one entry has the same Value, the first one counts. With
+                        // no match, BackColor keeps its previous colour.
+                        var valueColor = RunColor.First(x => x.Value == System.Convert.ToInt32(value));
                         BackColor = valueColor.Color;
                     }
 

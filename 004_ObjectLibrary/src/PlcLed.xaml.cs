@@ -223,7 +223,7 @@ namespace ObjectLibrary
                     // lamp green and a later reading of 2 keeps it green.
                     if (RunColor.Any(x => x.Value == Convert.ToInt32(value)))
                     {
-                        ValueColor valueColor = RunColor.Single(x => x.Value == Convert.ToInt32(value));
+                        ValueColor valueColor = RunColor.First(x => x.Value == Convert.ToInt32(value));
                         BackColor = valueColor.Color;
                     }
                     // ReadValue is raised after BackColor, so listeners see the new colour already

@@ -365,11 +365,12 @@ namespace ObjectLibrary
             {
                 // This compares by reference, so every newly boxed reading passes. No ReadValue
                 // notification is raised; the display updates through Value, which the TextBox
-                // shows.
+                // shows, unless the user is typing in the focused box.
                 if (!ReferenceEquals(ReadValue, value))
                 {
                     _ReadValue = value;
-                    Value = ReadValue.ToString();
+                    if (!Edit || !DataBox.IsKeyboardFocused)
+                        Value = ReadValue.ToString();
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace ObjectLibrary
 
         /// <summary>
         /// Sets up the fault blink timer, which only runs while ReadErrorValue is true. color is
-        /// seeded with the initial white, so a stop before the first tick restores white.
+        /// seeded with the initial white; a stop restores it only after a red tick.
         /// </summary>
         public Pump()
         {
@@ -250,8 +250,8 @@ namespace ObjectLibrary
                     // the current BackColor.
                     if (RunColor.Any(x => x.Value == Convert.ToInt32(value)))
                     {
-                        // Throws if more than one entry has this Value.
-                        ValueColor color = RunColor.Single(x => x.Value == Convert.ToInt32(value));
+                        // If more than one entry has this Value, the first one counts.
+                        ValueColor color = RunColor.First(x => x.Value == Convert.ToInt32(value));
                         BackColor = color.Color;
                     }
 
@@ -278,9 +278,10 @@ namespace ObjectLibrary
                     else
                     {
                         timer.Stop();
-                        // Restores the saved colour even when the timer stopped during the red
-                        // phase.
-                        BackColor = color;
+                        // Restores the saved colour when the timer stopped during the red phase;
+                        // a colour set by ReadValue without a blink stays.
+                        if (BackColor == Colors.Red)
+                            BackColor = color;
                     }
 
                     Changed("ReadErrorValue");

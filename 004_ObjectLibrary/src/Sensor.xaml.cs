@@ -194,9 +194,9 @@ namespace ObjectLibrary
                     // non-numeric string throws.
                     if (RunColor.Any(x => (x.Value == Convert.ToInt32(value))))
                     {
-                        // Single throws if two entries share a Value, so table values must be
-                        // unique. With no match, BackColor keeps its current colour.
-                        var tmp = RunColor.Single(x => (x.Value == Convert.ToInt32(value)));
+                        // If two entries share a Value, the first one counts. With no match,
+                        // BackColor keeps its current colour.
+                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
                         // This is set before the ReadValue notification, so listeners already see
                         // the new colour.
                         BackColor = tmp.Color;

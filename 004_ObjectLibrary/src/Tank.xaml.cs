@@ -191,9 +191,9 @@ namespace ObjectLibrary
                     // even (2.5 gives 2), and a non-numeric string throws.
                     if (RunColor.Any(x => (x.Value == Convert.ToInt32(value))))
                     {
-                        // Duplicate Values in the table make Single throw. If nothing matches, the
-                        // colour is left as it was.
-                        var tmp = RunColor.Single(x => (x.Value == Convert.ToInt32(value)));
+                        // Of duplicate Values in the table the first one counts. If nothing matches,
+                        // the colour is left as it was.
+                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
                         // The colour changes before ReadValue is announced, so bindings see both
                         // together.
                         BackColor = tmp.Color;

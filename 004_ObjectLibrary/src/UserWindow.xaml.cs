@@ -76,7 +76,14 @@ namespace ObjectLibrary
                             SQLiteCommand sQLiteCommand = new SQLiteCommand("update Users SET " + e.Column.Header.ToString() + " = @value where id = @id", sQLiteConnection);
                             sQLiteCommand.Parameters.AddWithValue("@value", row.ToString());
                             sQLiteCommand.Parameters.AddWithValue("@id", DataRow["id"]);
-                            sQLiteCommand.ExecuteNonQueryAsync();
+                            try
+                            {
+                                sQLiteCommand.ExecuteNonQuery();
+                            }
+                            catch (SQLiteException ex)
+                            {
+                                MessageBox.Show(ex.Message);
+                            }
                             sQLiteConnection.Close();
                         }
 
@@ -127,7 +134,14 @@ namespace ObjectLibrary
                     SQLiteCommand sQLiteCommand = new SQLiteCommand("insert into Users(Name, Password, UserLevel) values (@name, @password, " + (int)UserLevel.SelectedItem + ")", sQLiteConnection);
                     sQLiteCommand.Parameters.AddWithValue("@name", UserName.Text);
                     sQLiteCommand.Parameters.AddWithValue("@password", Password.Password);
-                    sQLiteCommand.ExecuteNonQueryAsync();
+                    try
+                    {
+                        sQLiteCommand.ExecuteNonQuery();
+                    }
+                    catch (SQLiteException ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
                     sQLiteConnection.Close();
                 }
 

@@ -236,9 +236,9 @@ namespace ObjectLibrary
                     // even, and a non-numeric string throws.
                     if (RunColor.Any(x => (x.Value == Convert.ToInt32(value))))
                     {
-                        // Table values must be unique or Single throws. With no match, the colour
+                        // Of equal table values the first one counts. With no match, the colour
                         // stays.
-                        var tmp = RunColor.Single(x => (x.Value == Convert.ToInt32(value)));
+                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
                         BackColor = tmp.Color;
                     }
                     Changed("ReadValue");
@@ -267,9 +267,10 @@ namespace ObjectLibrary
                     {
                         // Stop first, or a later tick would flip the restored colour back to red.
                         timer.Stop();
-                        // Restores the colour saved by the last red tick, or white if no tick ran.
-                        // This replaces any table colour set while not flashing.
-                        BackColor = color; 
+                        // Restores the colour saved by the last red tick when the blink left
+                        // BackColor red. A table colour set while not flashing stays.
+                        if (BackColor == System.Windows.Media.Colors.Red)
+                            BackColor = color;
                     }
 
                     Changed("ReadErrorValue");

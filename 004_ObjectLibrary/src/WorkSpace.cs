@@ -349,7 +349,7 @@ namespace ObjectLibrary
             if (itemXML.Element("Properties").Element("FontFamily") != null)
                 Obj.GetType().GetProperty("Font_Family").SetValue(Obj, new FontFamily(itemXML.Element("Properties").Element("FontFamily").Value));
             if (itemXML.Element("Properties").Element("FontSize") != null)
-                Obj.GetType().GetProperty("Font_Size").SetValue(Obj, double.Parse(itemXML.Element("Properties").Element("FontSize").Value));
+                Obj.GetType().GetProperty("Font_Size").SetValue(Obj, double.Parse(itemXML.Element("Properties").Element("FontSize").Value, System.Globalization.CultureInfo.InvariantCulture));
             if (itemXML.Element("Properties").Element("FontStyle") != null)
                 Obj.GetType().GetProperty("Font_Style").SetValue(Obj, new FontStyleConverter().ConvertFromString(itemXML.Element("Properties").Element("FontStyle").Value));
             if (itemXML.Element("Properties").Element("FontWeight") != null)
@@ -374,11 +374,11 @@ namespace ObjectLibrary
             if (itemXML.Element("Properties").Element("Page") != null)
                 Obj.GetType().GetProperty("Page").SetValue(Obj, itemXML.Element("Properties").Element("Page").Value);
             if (itemXML.Element("Properties").Element("LimitL") != null)
-                Obj.GetType().GetProperty("LimitL").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("LimitL").Value));
+                Obj.GetType().GetProperty("LimitL").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("LimitL").Value, System.Globalization.CultureInfo.InvariantCulture));
             if (itemXML.Element("Properties").Element("LimitH") != null)
-                Obj.GetType().GetProperty("LimitH").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("LimitH").Value));
+                Obj.GetType().GetProperty("LimitH").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("LimitH").Value, System.Globalization.CultureInfo.InvariantCulture));
             if (itemXML.Element("Properties").Element("Step") != null)
-                Obj.GetType().GetProperty("Step").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("Step").Value));
+                Obj.GetType().GetProperty("Step").SetValue(Obj, Convert.ToDouble(itemXML.Element("Properties").Element("Step").Value, System.Globalization.CultureInfo.InvariantCulture));
             if (itemXML.Element("Properties").Element("Floating") != null)
                 Obj.GetType().GetProperty("Floating").SetValue(Obj, itemXML.Element("Properties").Element("Floating").Value);
             if (itemXML.Element("Properties").Element("ReadError") != null)
