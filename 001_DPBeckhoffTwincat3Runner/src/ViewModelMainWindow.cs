@@ -62,8 +62,8 @@ namespace DP_BeckhoffTwincat3_Runner
                     sqliteService.OpenProject(path);
                     // The design needs a VisuMenu whose first child WorkSpace is the menu added in
                     // LoadProject. If it is missing, First throws and the catch above takes it.
-                    var MenuList = DesignSpace.Children.OfType<VisuMenu>().First().GetChilds().OfType<WorkSpace>().First();
-                    MenuList.PageChange += MenuSpace_PageChange; ;
+                    var menuSpace = DesignSpace.Children.OfType<VisuMenu>().First().GetChilds().OfType<WorkSpace>().First();
+                    menuSpace.PageChange += MenuSpace_PageChange;
                 }
                 sqliteService.UserChanged += SqliteService_UserChanged;
                 tCService.DataChanged += TCService_DataChanged;
@@ -110,64 +110,64 @@ namespace DP_BeckhoffTwincat3_Runner
             string fileName = System.IO.Path.GetFileName(path);
             if (File.Exists(System.IO.Path.Combine(path, fileName + ".hmi")))
             {
-                XElement WorkSpace = XElement.Load(path + @"\Design.xml");
+                XElement designXml = XElement.Load(path + @"\Design.xml");
                 // Header values are applied only when the stored Type equals this WorkSpace's
                 // assembly-qualified name. The objects below load either way.
-                if (WorkSpace.Element("WorkSpace").Element("Type").Value == designSpace.GetType().AssemblyQualifiedName)
+                if (designXml.Element("WorkSpace").Element("Type").Value == designSpace.GetType().AssemblyQualifiedName)
                 {
-                    designSpace.ScreenName = WorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                    designSpace.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    designSpace.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    designSpace.BackColor = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("BackColor").Value);
-                    designSpace.Border_Color = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("Border_Color").Value);
+                    designSpace.ScreenName = designXml.Element("WorkSpace").Element("ScreenName").Value;
+                    designSpace.Width = Convert.ToDouble(designXml.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    designSpace.Height = Convert.ToDouble(designXml.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    designSpace.BackColor = (Color)ColorConverter.ConvertFromString(designXml.Element("WorkSpace").Element("BackColor").Value);
+                    designSpace.Border_Color = (Color)ColorConverter.ConvertFromString(designXml.Element("WorkSpace").Element("Border_Color").Value);
                     // Turns off drag and drop on the design surface at runtime.
                     designSpace.AllowDrop = false;
                 }
-                var lists = from objs in WorkSpace.Elements("Objects").Elements() select objs;
+                var lists = from objs in designXml.Elements("Objects").Elements() select objs;
                 foreach (var list in lists)
                 {
-                    designSpace.AddChildren(ObjectLibrary.WorkSpace.DeserializeObjects(list, 0, 0, DeviceList));
+                    designSpace.AddChildren(WorkSpace.DeserializeObjects(list, 0, 0, DeviceList));
                 }
                 // Only top-level controls get Run and SnapsToDevicePixels; nested controls are not
                 // visited here.
-                foreach (ControlBase children in designSpace.Children.OfType<ControlBase>())
+                foreach (ControlBase control in designSpace.Children.OfType<ControlBase>())
                 {
-                    children.SnapsToDevicePixels = true;
-                    children.Run = true;
-                    if (children is AlarmHeader alarmHeader1)
-                        alarmHeader1.ProjectPath = path;
+                    control.SnapsToDevicePixels = true;
+                    control.Run = true;
+                    if (control is AlarmHeader header)
+                        header.ProjectPath = path;
                 }
                 designSpace.LoginChange += WorkSpace_LoginChange;
 
                 // Design.xml must hold at least one VisuMenu and one AlarmHeader; otherwise First
                 // throws.
-                var menuSpace = designSpace.Children.OfType<VisuMenu>().First();
+                var visuMenu = designSpace.Children.OfType<VisuMenu>().First();
                 alarmHeader = designSpace.Children.OfType<AlarmHeader>().First();
-                XElement MenuWorkSpace = XElement.Load(path + @"\Menu.xml");
-                WorkSpace menuSpace1 = new WorkSpace();
-                if (MenuWorkSpace.Element("WorkSpace").Element("Type").Value == menuSpace1.GetType().AssemblyQualifiedName)
+                XElement menuXml = XElement.Load(path + @"\Menu.xml");
+                WorkSpace menuSpace = new WorkSpace();
+                if (menuXml.Element("WorkSpace").Element("Type").Value == menuSpace.GetType().AssemblyQualifiedName)
                 {
-                    menuSpace1.ScreenName = MenuWorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                    menuSpace1.Width = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    menuSpace1.Height = Convert.ToDouble(MenuWorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
-                    menuSpace1.BackColor = (Color)ColorConverter.ConvertFromString(MenuWorkSpace.Element("WorkSpace").Element("BackColor").Value);
-                    menuSpace1.Border_Color = (Color)ColorConverter.ConvertFromString(MenuWorkSpace.Element("WorkSpace").Element("Border_Color").Value);
+                    menuSpace.ScreenName = menuXml.Element("WorkSpace").Element("ScreenName").Value;
+                    menuSpace.Width = Convert.ToDouble(menuXml.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    menuSpace.Height = Convert.ToDouble(menuXml.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
+                    menuSpace.BackColor = (Color)ColorConverter.ConvertFromString(menuXml.Element("WorkSpace").Element("BackColor").Value);
+                    menuSpace.Border_Color = (Color)ColorConverter.ConvertFromString(menuXml.Element("WorkSpace").Element("Border_Color").Value);
 
                 }
-                var lists1 = from objs in MenuWorkSpace.Elements("Objects").Elements() select objs;
-                foreach (var list1 in lists1)
+                var menuLists = from objs in menuXml.Elements("Objects").Elements() select objs;
+                foreach (var menuList in menuLists)
                 {
-                    menuSpace1.AddChildren(ObjectLibrary.WorkSpace.DeserializeObjects(list1, 0, 0, DeviceList));
+                    menuSpace.AddChildren(WorkSpace.DeserializeObjects(menuList, 0, 0, DeviceList));
                 }
-                foreach (ControlBase children1 in menuSpace1.Children.OfType<ControlBase>())
+                foreach (ControlBase menuControl in menuSpace.Children.OfType<ControlBase>())
                 {
-                    children1.SnapsToDevicePixels = true;
-                    children1.Run = true;
+                    menuControl.SnapsToDevicePixels = true;
+                    menuControl.Run = true;
                 }
 
                 // The menu workspace is nested inside the VisuMenu, which is where Load looks for
                 // it.
-                menuSpace.AddChild(menuSpace1);
+                visuMenu.AddChild(menuSpace);
 
             }
 
@@ -179,19 +179,19 @@ namespace DP_BeckhoffTwincat3_Runner
         /// </summary>
         private ObservableCollection<Device> GetDevices(string path)
         {
-            var Ts = new ObservableCollection<Device>();
-            XElement Devices = XElement.Load(path + @"\Devices\Devices.xml");
-            var TD = from tmpDevices in Devices.Elements("Devices").Elements() select tmpDevices;
-            foreach (var td in TD)
+            var devices = new ObservableCollection<Device>();
+            XElement devicesXml = XElement.Load(path + @"\Devices\Devices.xml");
+            var deviceElements = from element in devicesXml.Elements("Devices").Elements() select element;
+            foreach (var deviceElement in deviceElements)
             {
                 Device device = new Device
                 {
-                    Name = td.Element("Name").Value,
-                    AmsNetId = td.Element("AmsNetId").Value,
+                    Name = deviceElement.Element("Name").Value,
+                    AmsNetId = deviceElement.Element("AmsNetId").Value,
                 };
-                Ts.Add(device);
+                devices.Add(device);
             }
-            return Ts;
+            return devices;
 
         }
 
@@ -206,33 +206,33 @@ namespace DP_BeckhoffTwincat3_Runner
             if (File.Exists(System.IO.Path.Combine(path, fileName + ".hmi")))
             {
                 XElement xElement = XElement.Load(System.IO.Path.Combine(path, fileName + ".hmi"));
-                var SC = from files in xElement.Elements("Screens").Elements() select files;
-                foreach (var sc in SC)
+                var screenElements = from files in xElement.Elements("Screens").Elements() select files;
+                foreach (var screenElement in screenElements)
                 {
                     WorkSpace screen = new WorkSpace();
-                    string file = sc.Element("Name").Value;
-                    XElement WorkSpace = XElement.Load(path + @"\Screens\" + file + ".xml");
+                    string file = screenElement.Element("Name").Value;
+                    XElement screenXml = XElement.Load(path + @"\Screens\" + file + ".xml");
 
-                    if (WorkSpace.Element("WorkSpace").Element("Type").Value == screen.GetType().AssemblyQualifiedName)
+                    if (screenXml.Element("WorkSpace").Element("Type").Value == screen.GetType().AssemblyQualifiedName)
                     {
-                        screen.ScreenName = WorkSpace.Element("WorkSpace").Element("ScreenName").Value;
-                        screen.Width = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
-                        screen.Height = Convert.ToDouble(WorkSpace.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
-                        screen.BackColor = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("BackColor").Value);
-                        screen.Border_Color = (Color)ColorConverter.ConvertFromString(WorkSpace.Element("WorkSpace").Element("Border_Color").Value);
+                        screen.ScreenName = screenXml.Element("WorkSpace").Element("ScreenName").Value;
+                        screen.Width = Convert.ToDouble(screenXml.Element("WorkSpace").Element("Width").Value, System.Globalization.CultureInfo.InvariantCulture);
+                        screen.Height = Convert.ToDouble(screenXml.Element("WorkSpace").Element("Height").Value, System.Globalization.CultureInfo.InvariantCulture);
+                        screen.BackColor = (Color)ColorConverter.ConvertFromString(screenXml.Element("WorkSpace").Element("BackColor").Value);
+                        screen.Border_Color = (Color)ColorConverter.ConvertFromString(screenXml.Element("WorkSpace").Element("Border_Color").Value);
                     }
-                    var lists = from objs in WorkSpace.Elements("Objects").Elements() select objs;
+                    var lists = from objs in screenXml.Elements("Objects").Elements() select objs;
                     foreach (var list in lists)
                     {
-                        screen.AddChildren(ObjectLibrary.WorkSpace.DeserializeObjects(list, 0, 0, DeviceList));
+                        screen.AddChildren(WorkSpace.DeserializeObjects(list, 0, 0, DeviceList));
                     }
-                    foreach (ControlBase children in screen.Children.OfType<ControlBase>())
+                    foreach (ControlBase control in screen.Children.OfType<ControlBase>())
                     {
-                        children.SnapsToDevicePixels = true;
-                        children.Run = true;
-                        if (children is Alarms alarmHeader)
-                            alarmHeader.ProjectPath = path;
-                        if (children is Journal journal)
+                        control.SnapsToDevicePixels = true;
+                        control.Run = true;
+                        if (control is Alarms alarms)
+                            alarms.ProjectPath = path;
+                        if (control is Journal journal)
                         {
                             journal.ProjectPath = path;
                             // History is read as soon as the path is known, so the journal shows
@@ -255,8 +255,8 @@ namespace DP_BeckhoffTwincat3_Runner
             // The previous UserName is logged as the actor, and the attempted name goes into the
             // detail column.
             string previousUser = UserName;
-            bool log = sqliteService.Login(e.UserName, e.Password);
-            if (log) sqliteService.AddUserJournal(previousUser, "User logged.", e.UserName);
+            bool loggedIn = sqliteService.Login(e.UserName, e.Password);
+            if (loggedIn) sqliteService.AddUserJournal(previousUser, "User logged.", e.UserName);
             else sqliteService.AddUserJournal(previousUser, "User failed login.", e.UserName);
             UserJournalRefresh();
         }
@@ -392,20 +392,20 @@ namespace DP_BeckhoffTwincat3_Runner
                             }
                             // Values arriving within 5 seconds of construction never create
                             // process entries, so readings taken at connection are not journaled.
-                            if (controlBase is Journal journal1 && started.AddSeconds(5) < DateTime.Now)
+                            if (controlBase is Journal journal && started.AddSeconds(5) < DateTime.Now)
                             {
 
-                                foreach (var Process in journal1.Process)
+                                foreach (var process in journal.Process)
                                 {
-                                    if (e.DeviceName == Process.DeviceName)
+                                    if (e.DeviceName == process.DeviceName)
                                     {
-                                        if (e.VariableName == Process.ReadVariable)
+                                        if (e.VariableName == process.ReadVariable)
                                         {
                                             // e.Data must convert to int. Only the first matching
                                             // process entry is logged, because of the break.
-                                            if (Convert.ToInt32(e.Data) == Process.Value)
+                                            if (Convert.ToInt32(e.Data) == process.Value)
                                             {
-                                                sqliteService.AddProcessJournal(UserName, Process.Description);
+                                                sqliteService.AddProcessJournal(UserName, process.Description);
                                                 ProcessJournalRefresh();
                                                 break;
                                             }
