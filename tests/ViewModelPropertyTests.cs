@@ -25,10 +25,10 @@ namespace HMI.Tests
             var device = new Device { Name = "Line1", AmsNetId = "5.1.2.3.1.1" };
 
             events.GetEvent<DevicesEvent>().Publish(new Devices { device = device, action = Action.Add });
-            Assert.Contains(device, viewModel.Device);
+            Assert.Contains(device, viewModel.Devices);
 
             events.GetEvent<DevicesEvent>().Publish(new Devices { device = device, action = Action.Remove });
-            Assert.DoesNotContain(device, viewModel.Device);
+            Assert.DoesNotContain(device, viewModel.Devices);
         }
 
         [Fact]

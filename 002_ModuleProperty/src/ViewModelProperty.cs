@@ -9,14 +9,14 @@ namespace ModuleProperty
     {
         private IEventAggregator _ea  = null;
 
-        public ObservableCollection<Device> Device
+        public ObservableCollection<Device> Devices
         {
             get { return _Devices; }
             set
             {
                 // The reference check skips SetProperty when the same instance is assigned again.
-                if (Device != value)
-                { SetProperty<ObservableCollection<Device>>(ref _Devices, value, "Device"); }
+                if (Devices != value)
+                { SetProperty<ObservableCollection<Device>>(ref _Devices, value, "Devices"); }
             }
         }
 
@@ -71,7 +71,7 @@ namespace ModuleProperty
             _ea.GetEvent<Pages>().Subscribe(PagesReceived);
 
             // Workaround. Crash
-            Device.Add(new Device() { Name = "" });
+            Devices.Add(new Device() { Name = "" });
         }
 
         private void PropertyObjectReceived(PropertyObject obj) 
@@ -86,9 +86,9 @@ namespace ModuleProperty
         private void DevicesReceived(Devices obj)
         {
             if (obj.action == Action.Add)
-                Device.Add(obj.device);
+                Devices.Add(obj.device);
             else if (obj.action == Action.Remove)
-                Device.Remove(obj.device);
+                Devices.Remove(obj.device);
         }
 
         /// <summary>
