@@ -116,20 +116,20 @@ namespace ModuleWorkSpace
             
             Tab SelectedTab = Tabs[TabIndex];
 
-            if (SelectedTab.Content is WorkSpace worksp && worksp.ScreenName != "Design")
+            if (SelectedTab.Content is WorkSpace screen && screen.ScreenName != "Design")
             {
                 // The field is set so that selection changes, device updates and Paste_CanExecute
                 // all refer to this workspace.
-                workSpace = worksp;
+                workSpace = screen;
                 // Lets every later selection change on this page refresh the properties panel, not
                 // only the selection at the moment the tab was chosen.
                 workSpace.SelectionService.PropertyChanged += SelectionService_PropertyChanged;
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(workSpace.SelectionService.LastSelected));
                 _ea.GetEvent<ToolboxEA>().Publish(TabTyp.Screen);
             }
-            else if (SelectedTab.Content is WorkSpace worksp1 && worksp1.ScreenName == "Design")
+            else if (SelectedTab.Content is WorkSpace design && design.ScreenName == "Design")
             {
-                workSpace = worksp1;
+                workSpace = design;
                 workSpace.SelectionService.PropertyChanged += SelectionService_PropertyChanged;
                 _ea.GetEvent<PropertyObjectEvent>().Publish(new PropertyObject(workSpace.SelectionService.LastSelected));
                 _ea.GetEvent<ToolboxEA>().Publish(TabTyp.Design);
@@ -288,10 +288,10 @@ namespace ModuleWorkSpace
             TabIndex = -1;
         }
 
-        #region Grouping & Positioning & Zo Commands
+        #region Grouping & Positioning & Z-Order Commands
         /// <summary>
         /// Invokes when a user wants to bring elements forward. 
-        /// If elements are already on top, the command won"t execute
+        /// If elements are already on top, the command won't execute
         /// </summary>
         /// <param name="message">User's selection</param>
         public void BringForward_Execute(object message)
@@ -351,7 +351,7 @@ namespace ModuleWorkSpace
 
         /// <summary>
         /// Invokes when a user wants to bring elements to front. 
-        /// If elements are already on top, the command won"t execute
+        /// If elements are already on top, the command won't execute
         /// </summary>
         /// <param name="message">User's selection</param>
         public void BringToFront_Execute(object message)
@@ -360,21 +360,20 @@ namespace ModuleWorkSpace
             {
                 // Both lists are sorted by Z, so relative order is kept inside the selected group
                 // and inside the unselected group.
-                List<UIElement> inputIndices = workSpace.SelectionService.CurrentSelection.OrderBy(item => Panel.GetZIndex(item as UIElement)).Select(item => item as UIElement).ToList();
-                List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).Select(item => item).ToList();
+                List<UIElement> currentSelection = workSpace.SelectionService.CurrentSelection.OrderBy(item => Panel.GetZIndex(item as UIElement)).Select(item => item as UIElement).ToList();
+                List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).ToList();
 
                 int pos = 0;
                 int onTopPos = 0;
                 foreach (var element in allItems)
                 {
-                    if (inputIndices.Contains(element))
+                    if (currentSelection.Contains(element))
                     {
-                        int currentIndex = Panel.GetZIndex(element);
                         // Selected elements take the top slots in order and unselected ones are
                         // renumbered from 0. Example: 5 children, 2 selected. The others get 0, 1,
                         // 2 and the selection gets 3 and 4. The whole page ends up with compact
                         // indices.
-                        Panel.SetZIndex(element, allItems.Count - inputIndices.Count + onTopPos++);
+                        Panel.SetZIndex(element, allItems.Count - currentSelection.Count + onTopPos++);
                     }
                     else
                     {
@@ -395,7 +394,7 @@ namespace ModuleWorkSpace
 
         /// <summary>
         /// Invokes when a user wants to send elements backward. 
-        /// If elements are already on bottom, the command won"t execute
+        /// If elements are already on bottom, the command won't execute
         /// </summary>
         /// <param name="message">User's selection</param>
         public void SendBackward_Execute(object message)
@@ -443,7 +442,7 @@ namespace ModuleWorkSpace
 
         /// <summary>
         /// Invokes when a user wants to send elements to back. 
-        /// If elements are already on the bottom, the command won"t execute
+        /// If elements are already on the bottom, the command won't execute
         /// </summary>
         /// <param name="message">User's selection</param>
         public void SendToBack_Execute(object message)
@@ -452,21 +451,20 @@ namespace ModuleWorkSpace
             {
                 // Same renumbering as BringToFront, reversed. With k selected, those take 0..k-1
                 // in their old order and all other elements start at k.
-                List<UIElement> inputIndices = workSpace.SelectionService.CurrentSelection.OrderBy(item => Panel.GetZIndex(item as UIElement)).Select(item => item as UIElement).ToList();
-                List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).Select(item => item).ToList();
+                List<UIElement> currentSelection = workSpace.SelectionService.CurrentSelection.OrderBy(item => Panel.GetZIndex(item as UIElement)).Select(item => item as UIElement).ToList();
+                List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).ToList();
 
                 int baseIndex = 0;
                 int pos = 0;
                 foreach (var element in allItems)
                 {
-                    if (inputIndices.Contains(element))
+                    if (currentSelection.Contains(element))
                     {
-                        int currentIndex = Panel.GetZIndex(element);
                         Panel.SetZIndex(element, pos++);
                     }
                     else
                     {
-                        Panel.SetZIndex(element, inputIndices.Count + baseIndex++);
+                        Panel.SetZIndex(element, currentSelection.Count + baseIndex++);
                     }
                 }
             }
@@ -504,7 +502,7 @@ namespace ModuleWorkSpace
         }
 
         /// <summary>
-        /// Invokes when a user has selected basic elements. User can"t group grouped elements
+        /// Invokes when a user has selected basic elements. User can't group grouped elements
         /// </summary>
         /// <param name="message">User's selection</param>
         private bool Group_CanExecute(object message)
@@ -514,7 +512,7 @@ namespace ModuleWorkSpace
             if (Tabs.Count > 0 && Tabs[TabIndex].Content is WorkSpace workSpace)
             {
                 var count = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty).Count();
-                return (count > 1) ? true : false;
+                return count > 1;
             }
             return false;
         }
@@ -523,7 +521,7 @@ namespace ModuleWorkSpace
         /// Invokes when a user wants to ungroup elements.
         /// 
         /// If they are grouped there will be Guid in their GroupID parameter. If user will 
-        /// ungroup elements, they"ll just write 0 to this parameter
+        /// ungroup elements, they'll just write 0 to this parameter
         /// </summary>
         /// <param name="message">User's selection</param>
         public void Ungroup_Execute(object message)
@@ -550,7 +548,7 @@ namespace ModuleWorkSpace
             {
                 // Enabled as soon as one selected element carries a non-empty ParentID.
                 IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID != Guid.Empty);
-                return (selectableItems.Count() > 0) ? true : false;
+                return selectableItems.Count() > 0;
             }
             return false;
         }
@@ -640,7 +638,7 @@ namespace ModuleWorkSpace
                     // Every pasted object is deserialized with the same 50, 50 arguments.
                     ControlBase obj = WorkSpace.DeserializeObjects(elm, 50, 50, null);
                     workSpace.AddChildren(obj);
-                    pastedElements.Add((ISelectable)obj);
+                    pastedElements.Add(obj);
                 }
 
                 foreach (var item in pastedElements)
@@ -731,10 +729,9 @@ namespace ModuleWorkSpace
         /// <param name="message">User's selection</param>
         private bool SelectAll_CanExecute(object message)
         {
-            if (Tabs.Count > 0 && Tabs[TabIndex].Content is WorkSpace)
+            if (Tabs.Count > 0 && Tabs[TabIndex].Content is WorkSpace workSpace)
             {
-                WorkSpace workSpaces = (WorkSpace)Tabs[TabIndex].Content;
-                if (workSpaces.Children.Count > 0)
+                if (workSpace.Children.Count > 0)
                     return true;
 
             }
@@ -756,7 +753,7 @@ namespace ModuleWorkSpace
                 // Alignment, like grouping, only applies to ungrouped ControlBase elements.
                 // CanExecute counts the whole selection, so the command can be enabled and still
                 // do nothing if fewer than two ungrouped elements are selected.
-                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty); ;
+                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty);
 
                 if (selectableItems.Count() > 1)
                 {
@@ -799,22 +796,22 @@ namespace ModuleWorkSpace
         {
             if (Tabs[TabIndex].Content is WorkSpace workSpace)
             {
-                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty); ;
+                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty);
 
                 if (selectableItems.Count() > 1)
                 {
                     // First UIELement bottom Y-coordinate by default
-                    double firstCoord = Canvas.GetTop(selectableItems.First()) + ((FrameworkElement)selectableItems.First()).Height;
+                    double firstCoord = Canvas.GetTop(selectableItems.First()) + selectableItems.First().Height;
 
                     // If there is any other element that's farther at the bottom than the first one, YCoord will be equals to that coordinate
                     foreach (var item in selectableItems)
                     {
-                        if (firstCoord < Canvas.GetTop(item) + ((FrameworkElement)item).Height) firstCoord = Canvas.GetTop(item) + ((FrameworkElement)item).Height;
+                        if (firstCoord < Canvas.GetTop(item) + item.Height) firstCoord = Canvas.GetTop(item) + item.Height;
                     }
 
                     // Resetting coordinates
                     foreach (var item in selectableItems)
-                        Canvas.SetTop(item, firstCoord - ((FrameworkElement)item).Height);
+                        Canvas.SetTop(item, firstCoord - item.Height);
                 }
             }
         }
@@ -842,7 +839,7 @@ namespace ModuleWorkSpace
         {
             if (Tabs[TabIndex].Content is WorkSpace workSpace)
             {
-                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty); ;
+                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty);
 
                 if (selectableItems.Count() > 1)
                 {
@@ -885,22 +882,22 @@ namespace ModuleWorkSpace
         {
             if (Tabs[TabIndex].Content is WorkSpace workSpace)
             {
-                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty); ;
+                IEnumerable<ControlBase> selectableItems = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>().Where(item => item.ParentID == Guid.Empty);
 
                 if (selectableItems.Count() > 1)
                 {
                     // First UIELement right X-coordinate by default
-                    double firstCoord = Canvas.GetLeft(selectableItems.First()) + ((FrameworkElement)selectableItems.First()).Width;
+                    double firstCoord = Canvas.GetLeft(selectableItems.First()) + selectableItems.First().Width;
 
                     // If there is any other element that's farther at the right than the first one, XCoord will be equals to that coordinate
                     foreach (var item in selectableItems)
                     {
-                        if (firstCoord < Canvas.GetLeft(item) + ((FrameworkElement)item).Width) firstCoord = Canvas.GetLeft(item) + ((FrameworkElement)item).Width;
+                        if (firstCoord < Canvas.GetLeft(item) + item.Width) firstCoord = Canvas.GetLeft(item) + item.Width;
                     }
 
                     // Resetting coordinates
                     foreach (var item in selectableItems)
-                        Canvas.SetLeft(item, firstCoord - ((FrameworkElement)item).Width);
+                        Canvas.SetLeft(item, firstCoord - item.Width);
                 }
             }
         }
@@ -967,7 +964,7 @@ namespace ModuleWorkSpace
         {
             // Renumbers by the current Z order. Example: indices 0, 1, 3, 4 become 0, 1, 2, 3,
             // with the same stacking.
-            List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).Select(item => item).ToList();
+            List<UIElement> allItems = workSpace.Children.Cast<UIElement>().OrderBy(item => Panel.GetZIndex(item)).ToList();
             for (int i = 0; i < allItems.Count; i++)
             {
                 Panel.SetZIndex(allItems[i], i);
