@@ -60,7 +60,7 @@ namespace TwincatService
             {
                 // Devices are matched by reference, not by name. Single throws when no entry or
                 // more than one entry holds this Device, and the catch below then swallows that.
-                var plc = Devices.Single(x => (object)x.tcDevice == (object)device);
+                var plc = Devices.Single(x => x.tcDevice == device);
                 plc.Disconnect();
                 Devices.Remove(plc);
             }
@@ -74,7 +74,7 @@ namespace TwincatService
         {
             // Unlike Remove, a Device that was never added, or was added twice, lets the Single
             // exception reach the caller.
-            var plc = Devices.Single(x => (object)x.tcDevice == (object)device);
+            var plc = Devices.Single(x => x.tcDevice == device);
             plc.Write(VariableName, Value);
         }
     }

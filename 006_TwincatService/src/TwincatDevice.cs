@@ -99,7 +99,7 @@ namespace TwincatService
             // The return code is ignored. On failure stateInfo keeps its default, and that default
             // is what gets reported.
             TwincatClient.TryReadState(out stateInfo);
-            AdsState = (stateInfo.AdsState);
+            AdsState = stateInfo.AdsState;
             ConnectionState = TwincatClient.ConnectionState;
         }
 
@@ -152,30 +152,29 @@ namespace TwincatService
                 e.DataStream.Position = e.Offset;
                 // The handle identifies which variable changed. It must be unique in Variables, or
                 // Single throws and the update is dropped.
-                var a = Variables.Single(x => x.Handle == e.NotificationHandle);
-                int i = Variables.IndexOf(a);
+                var variable = Variables.Single(x => x.Handle == e.NotificationHandle);
+                int i = Variables.IndexOf(variable);
 
-                if (a.Category == TwinCAT.TypeSystem.DataTypeCategory.Primitive)
+                if (variable.Category == TwinCAT.TypeSystem.DataTypeCategory.Primitive)
                 {
-                    a.Data = ReadPrimitiveData(a);
+                    variable.Data = ReadPrimitiveData(variable);
                 }
-                else if (a.Category == TwinCAT.TypeSystem.DataTypeCategory.Array)
+                else if (variable.Category == TwinCAT.TypeSystem.DataTypeCategory.Array)
                 {
                     List<object> all = new List<object>();
                     // Array elements are read one after another from the same stream. Each element
                     // uses the element type stored in VariableType.
-                    for (int k = 0; k < a.NumberOfSymbols; k++)
+                    for (int k = 0; k < variable.NumberOfSymbols; k++)
                     {
-                        var data = ReadPrimitiveData(a);
-                        all.Add(data);
+                        all.Add(ReadPrimitiveData(variable));
                     }
-                    a.Data = all;
+                    variable.Data = all;
                 }
                 // TwincatVariables is a struct, so the modified copy has to be stored back into
                 // the list. Otherwise Data would not persist for Write.
-                Variables[i] = a;
+                Variables[i] = variable;
 
-                DataChanged?.Invoke(this, new DataChangeEvent() { DeviceName = tcDevice.Name, VariableName = a.VariableName, Data = a.Data });
+                DataChanged?.Invoke(this, new DataChangeEvent() { DeviceName = tcDevice.Name, VariableName = variable.VariableName, Data = variable.Data });
             }
             catch( Exception exc)
             {
@@ -198,8 +197,8 @@ namespace TwincatService
         /// </summary>
         private void TwincatClient_AdsSymbolVersionChanged(object sender, EventArgs e)
         {
-            foreach (var a in Variables)
-                TwincatClient.DeleteDeviceNotification(a.Handle);
+            foreach (var variable in Variables)
+                TwincatClient.DeleteDeviceNotification(variable.Handle);
             Variables.Clear();
             TwincatPlcVariables();
         }
@@ -226,24 +225,24 @@ namespace TwincatService
                     {
                         // Each variable gets its own stream sized to the symbol's byte size, which
                         // ReadPrimitiveData reads from.
-                        TwincatVariables item2 = default(TwincatVariables);
-                        item2.dataStream = new TwinCAT.Ads.AdsStream(symbol.ByteSize);
-                        item2.Handle = TwincatClient.AddDeviceNotification(symbol.InstancePath, item2.dataStream, AdsTransMode.OnChange, Tick, 0, null);
-                        item2.DataSize = symbol.Size;
-                        item2.Category = symbol.Category;
-                        item2.IndexGroup = symbol.IndexGroup;
-                        item2.IndexOffset = symbol.IndexOffset;
+                        TwincatVariables variable = default(TwincatVariables);
+                        variable.dataStream = new TwinCAT.Ads.AdsStream(symbol.ByteSize);
+                        variable.Handle = TwincatClient.AddDeviceNotification(symbol.InstancePath, variable.dataStream, AdsTransMode.OnChange, Tick, 0, null);
+                        variable.DataSize = symbol.Size;
+                        variable.Category = symbol.Category;
+                        variable.IndexGroup = symbol.IndexGroup;
+                        variable.IndexOffset = symbol.IndexOffset;
                         
-                        item2.VariableName = symbol.InstancePath;
+                        variable.VariableName = symbol.InstancePath;
                         if (symbol.Category == TwinCAT.TypeSystem.DataTypeCategory.Primitive)
-                            item2.VariableType = symbol.DataType.ToString();
+                            variable.VariableType = symbol.DataType.ToString();
                         else if (symbol.Category == TwinCAT.TypeSystem.DataTypeCategory.Array)
-                            item2.VariableType = symbol.SubSymbols.First().DataType.ToString();
+                            variable.VariableType = symbol.SubSymbols.First().DataType.ToString();
                         // For a primitive symbol there are no sub-symbols, so the count is 0. For
                         // an array it is the element count used in the notification loop.
-                        item2.NumberOfSymbols = symbol.SubSymbols.Count;
+                        variable.NumberOfSymbols = symbol.SubSymbols.Count;
                         
-                        Variables.Add(item2);
+                        Variables.Add(variable);
                     } 
                 }                
             }
@@ -346,12 +345,12 @@ namespace TwincatService
             {
                 try
                 {
-                    var c = Variables.Single(x => x.VariableName == VariableName);
+                    var variable = Variables.Single(x => x.VariableName == VariableName);
                     
                     object value;
                     // The target type is the variable's PLC type (an array's element type), so the
                     // value keeps the variable's size, also before the first notification.
-                    string type = c.VariableType.ToLower();
+                    string type = variable.VariableType.ToLower();
                     if (type == "real")
                         value = Convert.ToSingle(obj);
                     else if (type == "lreal")
@@ -373,7 +372,7 @@ namespace TwincatService
                     else
                         value = obj;
                     // The value is written by index group and offset rather than by symbol name.
-                    TwincatClient.WriteAny(c.IndexGroup, c.IndexOffset, value);
+                    TwincatClient.WriteAny(variable.IndexGroup, variable.IndexOffset, value);
                 }
                 catch { }
             }
