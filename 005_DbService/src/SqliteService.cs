@@ -97,15 +97,15 @@ namespace DbService
                     using SQLiteCommand command = new SQLiteCommand(sql, sQLiteConnection);
                     command.Parameters.AddWithValue("@name", UserName);
                     command.Parameters.AddWithValue("@password", Password);
-                    string LogByUserName = "";
+                    string loggedUserName = "";
                     using SQLiteDataReader reader = command.ExecuteReader();
                     while (reader.Read())
                     {
-                        LogByUserName = (string)reader[0];
+                        loggedUserName = (string)reader[0];
                         UserChanged.Invoke(this, new UserChangeEvent() { UserName = (string)reader[0], userLevels = (UserLevels)reader[1] });
                     }
                     sQLiteConnection.Close();
-                    if (LogByUserName == "") return false;
+                    if (loggedUserName == "") return false;
                 }
 
                 return true;
@@ -120,8 +120,8 @@ namespace DbService
         }
         public ObservableCollection<string> GetAlarmTable(string ProjectPath)
         {
-            string alarmconnectionString = string.Format("Data Source={0};Version=3;Pooling=True;Max Pool Size=100;", Path.Combine(ProjectPath, @"DB\Alarm.sqlite"));
-            using (sQLiteConnection = new SQLiteConnection(alarmconnectionString))
+            string alarmConnectionString = string.Format("Data Source={0};Version=3;Pooling=True;Max Pool Size=100;", Path.Combine(ProjectPath, @"DB\Alarm.sqlite"));
+            using (sQLiteConnection = new SQLiteConnection(alarmConnectionString))
             {
                 ObservableCollection<string> AlarmList = new ObservableCollection<string>();
 
