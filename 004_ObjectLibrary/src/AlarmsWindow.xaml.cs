@@ -40,7 +40,7 @@ namespace ObjectLibrary
             ConnectionString = string.Format("Data Source={0};Version=3;Pooling=True;Max Pool Size=100;", Path.Combine(ProjectPath, @"DB\Alarm.sqlite"));
             GetAllTables();
             
-            UserGrid.CellEditEnding += UserGrid_CellEditEnding;
+            AlarmGrid.CellEditEnding += AlarmGrid_CellEditEnding;
         }
 
         private static string QuoteName(string name)
@@ -67,7 +67,7 @@ namespace ObjectLibrary
             }
         }
 
-        private void UserGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
+        private void AlarmGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
             DataRowView DataRow = e.Row.Item as DataRowView;
             if (e.EditAction == DataGridEditAction.Commit)
@@ -76,20 +76,20 @@ namespace ObjectLibrary
                 {
                     if ((e.Column.Header.ToString() == "Description") || (e.Column.Header.ToString() == "IO") || e.Column.Header.ToString() == "AlarmLevel")
                     {
-                        object row = null;
+                        object value = null;
                         if (e.EditingElement is TextBox)
-                            row = (e.EditingElement as TextBox).Text;
+                            value = (e.EditingElement as TextBox).Text;
                         else if (e.EditingElement is ComboBox)
                         {
                             ComboBox Combo = e.EditingElement as ComboBox;
-                            row = (int)(Combo).SelectedValue;
+                            value = (int)Combo.SelectedValue;
                         }
 
                         using (sQLiteConnection = new SQLiteConnection(ConnectionString))
                         {
                             sQLiteConnection.Open();
                             SQLiteCommand sQLiteCommand = new SQLiteCommand("update " + QuoteName(TableComboBox.SelectedValue.ToString()) + " SET " + e.Column.Header.ToString() + " = @value where id = @id", sQLiteConnection);
-                            sQLiteCommand.Parameters.AddWithValue("@value", row.ToString());
+                            sQLiteCommand.Parameters.AddWithValue("@value", value.ToString());
                             sQLiteCommand.Parameters.AddWithValue("@id", DataRow["id"]);
                             try
                             {
@@ -119,12 +119,12 @@ namespace ObjectLibrary
 
                 DataAdapter.Fill(Table);
 
-                UserGrid.ItemsSource = Table.DefaultView;
+                AlarmGrid.ItemsSource = Table.DefaultView;
                 sQLiteConnection.Close();
             }
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void AddAlarm_Click(object sender, RoutedEventArgs e)
         {
             if (TableComboBox.SelectedValue == null)
                 return;
@@ -147,7 +147,7 @@ namespace ObjectLibrary
             GetAllAlarms(TableComboBox.SelectedValue.ToString());
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void AddTable_Click(object sender, RoutedEventArgs e)
         {
             if (AlarmName.Text != string.Empty)
             {

@@ -61,20 +61,20 @@ namespace ObjectLibrary
                 {
                     if ((e.Column.Header.ToString() == "Name") || (e.Column.Header.ToString() == "UserLevel"))
                     {
-                        object row = null;
+                        object value = null;
                         if (e.EditingElement is TextBox)
-                            row = (e.EditingElement as TextBox).Text;
+                            value = (e.EditingElement as TextBox).Text;
                         else if (e.EditingElement is ComboBox)
                         {
                             ComboBox Combo = e.EditingElement as ComboBox;
-                            row = (int)(Combo).SelectedValue;
+                            value = (int)Combo.SelectedValue;
                         }
 
                         using (sQLiteConnection = new SQLiteConnection(ConnectionString))
                         {
                             sQLiteConnection.Open();
                             SQLiteCommand sQLiteCommand = new SQLiteCommand("update Users SET " + e.Column.Header.ToString() + " = @value where id = @id", sQLiteConnection);
-                            sQLiteCommand.Parameters.AddWithValue("@value", row.ToString());
+                            sQLiteCommand.Parameters.AddWithValue("@value", value.ToString());
                             sQLiteCommand.Parameters.AddWithValue("@id", DataRow["id"]);
                             try
                             {
