@@ -248,8 +248,8 @@ namespace ObjectLibrary
                     if (RunColor.Any(x => x.Value == Convert.ToInt32(value)))
                     {
                         // With two entries sharing the Value, the first one counts.
-                        ValueColor color = RunColor.First(x => x.Value == Convert.ToInt32(value));
-                        BackColor = color.Color;
+                        ValueColor valueColor = RunColor.First(x => x.Value == Convert.ToInt32(value));
+                        BackColor = valueColor.Color;
                     }
 
                     Changed("ReadValue");

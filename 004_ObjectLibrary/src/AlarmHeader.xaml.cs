@@ -423,12 +423,10 @@ namespace ObjectLibrary
                     string table = "\"" + AlarmList.Replace("\"", "\"\"") + "\"";
                     SQLiteCommand sQLiteCommand = new SQLiteCommand(String.Format("select count(id) from {0} where id = @id", table), sQLiteConnection);
                     sQLiteCommand.Parameters.AddWithValue("@id", index);
-                    int Result = 0;
-
                     // The existence check comes first so that a missing id keeps the placeholder.
-                    Result = Convert.ToInt32(sQLiteCommand.ExecuteScalar());
+                    int count = Convert.ToInt32(sQLiteCommand.ExecuteScalar());
 
-                    if (Result > 0)
+                    if (count > 0)
                     {
                         sQLiteCommand = new SQLiteCommand(String.Format("select * from {0} where id = @id", table), sQLiteConnection);
                         sQLiteCommand.Parameters.AddWithValue("@id", index);

@@ -371,9 +371,8 @@ namespace ObjectLibrary
                         // Counting first keeps the placeholder when the id has no row.
                         SQLiteCommand command = new SQLiteCommand("select count(id) from " + table + " where id = @id", sQLiteConnection);
                         command.Parameters.AddWithValue("@id", index);
-                        int state = 0;
-                        state = Convert.ToInt32(command.ExecuteScalar());
-                        if (state > 0)
+                        int count = Convert.ToInt32(command.ExecuteScalar());
+                        if (count > 0)
                         {
                             command = new SQLiteCommand("select * from " + table + " where id = @id", sQLiteConnection);
                             command.Parameters.AddWithValue("@id", index);

@@ -253,7 +253,7 @@ namespace ObjectLibrary
                     Series.Clear();
                     foreach (ReadColor line in ChartLines)
                     {
-                        LineSeries s1 = new LineSeries
+                        LineSeries lineSeries = new LineSeries
                         {
                             Stroke = new SolidColorBrush(line.Color),
                             Title = line.Title,
@@ -261,10 +261,10 @@ namespace ObjectLibrary
                             Values = new ChartValues<MeasureModel>(),
                             Fill = Brushes.Transparent,
                         };
-                        SeriesCollection.Add(s1);
+                        SeriesCollection.Add(lineSeries);
                         // Series mirrors SeriesCollection in the same order; Read walks Series and
                         // looks up each line's position in SeriesCollection.
-                        Series.Add(s1);
+                        Series.Add(lineSeries);
                     }
                     // One slot per line, all zero until AddValues fills them.
                     Values = new double[ChartLines.Count];
@@ -319,7 +319,7 @@ namespace ObjectLibrary
             Series.Clear();
             foreach (ReadColor line in ChartLines)
             {
-                LineSeries s1 = new LineSeries
+                LineSeries lineSeries = new LineSeries
                 {
                     Stroke = new SolidColorBrush(line.Color),
                     Title = line.Title,
@@ -327,8 +327,8 @@ namespace ObjectLibrary
                     PointGeometry = LiveCharts.Wpf.DefaultGeometries.None,
                     Values = new ChartValues<MeasureModel>(),
                 };
-                SeriesCollection.Add(s1);
-                Series.Add(s1);
+                SeriesCollection.Add(lineSeries);
+                Series.Add(lineSeries);
             }
             Values = new double[ChartLines.Count];
         }

@@ -29,9 +29,9 @@ namespace ObjectLibrary
                 double minLeft = double.MaxValue;
                 double minTop = double.MaxValue;
 
-                var cs = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>();
+                var selection = workSpace.SelectionService.CurrentSelection.OfType<ControlBase>();
 
-                foreach (ControlBase item in cs)
+                foreach (ControlBase item in selection)
                 {
                     double left = Canvas.GetLeft(item);
                     double top = Canvas.GetTop(item);
@@ -43,7 +43,7 @@ namespace ObjectLibrary
                 double deltaHorizontal = Math.Max(-minLeft, e.HorizontalChange);
                 double deltaVertical = Math.Max(-minTop, e.VerticalChange);
 
-                foreach (ControlBase item in cs)
+                foreach (ControlBase item in selection)
                 {
                     double left = Canvas.GetLeft(item);
                     double top = Canvas.GetTop(item);

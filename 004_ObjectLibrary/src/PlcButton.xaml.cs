@@ -385,10 +385,10 @@ namespace ObjectLibrary
                         // matches 4. A null reading becomes 0.
                         if (RunColor.Where(x => x.Value == Convert.ToInt32(value)).Any())
                         {
-                            ValueColor valtext = RunColor.Where(x => x.Value == Convert.ToInt32(value)).Single();
+                            ValueColor valueColor = RunColor.Where(x => x.Value == Convert.ToInt32(value)).Single();
                             // Only BackColor follows the reading. With no matching entry, the
                             // previous colour stays.
-                            BackColor = valtext.Color;
+                            BackColor = valueColor.Color;
                         }
                     }
                     catch { }

@@ -363,21 +363,21 @@ namespace ObjectLibrary
                     {
                         // If no entry matches, Text and BackColor keep whatever the previous
                         // reading set.
-                        foreach(ValueToText _vtt in ValueToText)
+                        foreach(ValueToText entry in ValueToText)
                         {
                             // Matches on the reading rounded to an integer, with halves going to
                             // even. For example, 7.5 matches 8 and 6.5 matches 6. The first
                             // matching entry wins, and later duplicates are ignored.
-                            if(_vtt.Value == Convert.ToInt32(ReadValue))
+                            if(entry.Value == Convert.ToInt32(ReadValue))
                             {
-                                BackColor = _vtt.Color;
+                                BackColor = entry.Color;
                                 // An entry with empty Text still applies its colour but shows the
                                 // number formatted by Floating.
-                                if (_vtt.Text == string.Empty)
+                                if (entry.Text == string.Empty)
                                 {
                                     Text = Convert.ToDouble(ReadValue).ToString(Floating);
                                 }else
-                                    Text = _vtt.Text;
+                                    Text = entry.Text;
                                 break;
                             }
                         }

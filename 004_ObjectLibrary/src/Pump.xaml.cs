@@ -251,8 +251,8 @@ namespace ObjectLibrary
                     if (RunColor.Any(x => x.Value == Convert.ToInt32(value)))
                     {
                         // If more than one entry has this Value, the first one counts.
-                        ValueColor color = RunColor.First(x => x.Value == Convert.ToInt32(value));
-                        BackColor = color.Color;
+                        ValueColor valueColor = RunColor.First(x => x.Value == Convert.ToInt32(value));
+                        BackColor = valueColor.Color;
                     }
 
                     Changed("ReadValue");

@@ -196,10 +196,10 @@ namespace ObjectLibrary
                     {
                         // If two entries share a Value, the first one counts. With no match,
                         // BackColor keeps its current colour.
-                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
+                        var valueColor = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
                         // This is set before the ReadValue notification, so listeners already see
                         // the new colour.
-                        BackColor = tmp.Color;
+                        BackColor = valueColor.Color;
                     }
                     Changed("ReadValue");
                 }

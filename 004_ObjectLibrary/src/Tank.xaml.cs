@@ -193,10 +193,10 @@ namespace ObjectLibrary
                     {
                         // Of duplicate Values in the table the first one counts. If nothing matches,
                         // the colour is left as it was.
-                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
+                        var valueColor = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
                         // The colour changes before ReadValue is announced, so bindings see both
                         // together.
-                        BackColor = tmp.Color;
+                        BackColor = valueColor.Color;
                     }
                     Changed("ReadValue");
                 }

@@ -238,8 +238,8 @@ namespace ObjectLibrary
                     {
                         // Of equal table values the first one counts. With no match, the colour
                         // stays.
-                        var tmp = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
-                        BackColor = tmp.Color;
+                        var valueColor = RunColor.First(x => (x.Value == Convert.ToInt32(value)));
+                        BackColor = valueColor.Color;
                     }
                     Changed("ReadValue");
                 }

@@ -31,7 +31,6 @@ namespace ObjectLibrary
             AllowDrop = true;
              // Constructing a workspace empties the system clipboard.
              Clipboard.Clear();
-             ColorToSolidColorBrushValueConverter c = new ColorToSolidColorBrushValueConverter();
              // Panel.Background follows BackColor through the converter, so the canvas repaints
              // whenever BackColor raises its change notification.
              var binding = new Binding
@@ -40,7 +39,7 @@ namespace ObjectLibrary
                  Path = new PropertyPath("BackColor"),
                  Mode = BindingMode.TwoWay,
                  UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
-                 Converter = c
+                 Converter = new ColorToSolidColorBrushValueConverter()
              };
              BindingOperations.SetBinding(this, Panel.BackgroundProperty, binding);
         }
@@ -189,17 +188,17 @@ namespace ObjectLibrary
             XElement vtxs;
             XElement rds;
             XElement prs;
-            foreach (object objobj in WorkSpaceObjects)
+            foreach (object workSpaceObject in WorkSpaceObjects)
             {
                 // These holders are reset for each object. Otherwise a control without the
                 // property would inherit the previous control's list.
                 rcs = null;
-                if (objobj.GetType().GetProperty("RunColor") != null)
+                if (workSpaceObject.GetType().GetProperty("RunColor") != null)
                 {
                     // The casts fix the expected collection types: List for RunColor, ValueToText
                     // and Process, ObservableCollection for ChartLines. A property with one of
                     // these names but another type throws InvalidCastException.
-                    var objlist = (List<ValueColor>)objobj.GetType().GetProperty("RunColor").GetValue(objobj);
+                    var objlist = (List<ValueColor>)workSpaceObject.GetType().GetProperty("RunColor").GetValue(workSpaceObject);
                     rcs = new XElement("RunColors"
                         , from itm in objlist
                           select new XElement("RunColor",
@@ -209,9 +208,9 @@ namespace ObjectLibrary
                 }
 
                 vtxs = null;
-                if (objobj.GetType().GetProperty("ValueToText") != null)
+                if (workSpaceObject.GetType().GetProperty("ValueToText") != null)
                 {
-                    var objlist = (List<ValueToText>)objobj.GetType().GetProperty("ValueToText").GetValue(objobj);
+                    var objlist = (List<ValueToText>)workSpaceObject.GetType().GetProperty("ValueToText").GetValue(workSpaceObject);
                     vtxs = new XElement("ValueToTexts"
                         , from itm in objlist
                           select new XElement("ValueToText",
@@ -223,9 +222,9 @@ namespace ObjectLibrary
 
 
                 rds = null;
-                if (objobj.GetType().GetProperty("ChartLines") != null)
+                if (workSpaceObject.GetType().GetProperty("ChartLines") != null)
                 {
-                    var objlist = (System.Collections.ObjectModel.ObservableCollection<ReadColor>)objobj.GetType().GetProperty("ChartLines").GetValue(objobj);
+                    var objlist = (System.Collections.ObjectModel.ObservableCollection<ReadColor>)workSpaceObject.GetType().GetProperty("ChartLines").GetValue(workSpaceObject);
                     rds = new XElement("ReadColors"
                         , from itm in objlist
                           select new XElement("ReadColor",
@@ -237,9 +236,9 @@ namespace ObjectLibrary
                 }
 
                 prs = null;
-                if (objobj.GetType().GetProperty("Process") != null)
+                if (workSpaceObject.GetType().GetProperty("Process") != null)
                 {
-                    var objlist = (List<JournalValue>)objobj.GetType().GetProperty("Process").GetValue(objobj);
+                    var objlist = (List<JournalValue>)workSpaceObject.GetType().GetProperty("Process").GetValue(workSpaceObject);
                     prs = new XElement("JournalValues"
                         , from itm in objlist
                           select new XElement("JournalValue",
@@ -253,49 +252,49 @@ namespace ObjectLibrary
                 // The assembly-qualified type name lets Type.GetType find the control again on
                 // load. XElement skips null content, so absent properties leave no element at all.
                 XElement Obj = new XElement("Object"
-                    , new XElement("Type", objobj.GetType().AssemblyQualifiedName)
-                    , objobj.GetType().GetProperty("ID") == null ? null : new XElement("ID", objobj.GetType().GetProperty("ID").GetValue(objobj))
+                    , new XElement("Type", workSpaceObject.GetType().AssemblyQualifiedName)
+                    , workSpaceObject.GetType().GetProperty("ID") == null ? null : new XElement("ID", workSpaceObject.GetType().GetProperty("ID").GetValue(workSpaceObject))
 
-                    , objobj.GetType().GetProperty("IsGroup") == null ? null : new XElement("IsGroup", objobj.GetType().GetProperty("IsGroup").GetValue(objobj))
-                    , objobj.GetType().GetProperty("ParentID") == null ? null : new XElement("ParentID", objobj.GetType().GetProperty("ParentID").GetValue(objobj))
+                    , workSpaceObject.GetType().GetProperty("IsGroup") == null ? null : new XElement("IsGroup", workSpaceObject.GetType().GetProperty("IsGroup").GetValue(workSpaceObject))
+                    , workSpaceObject.GetType().GetProperty("ParentID") == null ? null : new XElement("ParentID", workSpaceObject.GetType().GetProperty("ParentID").GetValue(workSpaceObject))
 
                     , new XElement("Properties"
-                        , objobj.GetType().GetProperty("ObjectWidth") == null ? null : new XElement("Width", objobj.GetType().GetProperty("ObjectWidth").GetValue(objobj))
-                        , objobj.GetType().GetProperty("ObjectHeight") == null ? null : new XElement("Height", objobj.GetType().GetProperty("ObjectHeight").GetValue(objobj))
-                        , objobj.GetType().GetProperty("LeftShift") == null ? null : new XElement("x", objobj.GetType().GetProperty("LeftShift").GetValue(objobj))
-                        , objobj.GetType().GetProperty("TopShift") == null ? null : new XElement("y", objobj.GetType().GetProperty("TopShift").GetValue(objobj))
-                        , objobj.GetType().GetProperty("ZIndex") == null ? null : new XElement("z", objobj.GetType().GetProperty("ZIndex").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Rotation") == null ? null : new XElement("Rotation", objobj.GetType().GetProperty("Rotation").GetValue(objobj))
-                        , objobj.GetType().GetProperty("BackColor") == null ? null : new XElement("BackColor", objobj.GetType().GetProperty("BackColor").GetValue(objobj))
-                        , objobj.GetType().GetProperty("ForeColor") == null ? null : new XElement("Foreground", objobj.GetType().GetProperty("ForeColor").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Font_Family") == null ? null : new XElement("FontFamily", objobj.GetType().GetProperty("Font_Family").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Font_Size") == null ? null : new XElement("FontSize", objobj.GetType().GetProperty("Font_Size").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Font_Style") == null ? null : new XElement("FontStyle", objobj.GetType().GetProperty("Font_Style").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Font_Weight") == null ? null : new XElement("FontWeight", objobj.GetType().GetProperty("Font_Weight").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Border_Color") == null ? null : new XElement("BorderColor", objobj.GetType().GetProperty("Border_Color").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Border_Thickness") == null ? null : new XElement("BorderThickness", objobj.GetType().GetProperty("Border_Thickness").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Horizontal") == null ? null : new XElement("HorizontalAlignment", objobj.GetType().GetProperty("Horizontal").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Vertical") == null ? null : new XElement("VerticalAlignment", objobj.GetType().GetProperty("Vertical").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Text") == null ? null : new XElement("Text", objobj.GetType().GetProperty("Text").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Device") == null ? null : new XElement("Device", ((Device)objobj.GetType().GetProperty("Device").GetValue(objobj)).Name)
-                        , objobj.GetType().GetProperty("ReadVariable") == null ? null : new XElement("ReadVariable", objobj.GetType().GetProperty("ReadVariable").GetValue(objobj))
-                        , objobj.GetType().GetProperty("WriteVariable") == null ? null : new XElement("WriteVariable", objobj.GetType().GetProperty("WriteVariable").GetValue(objobj))
-                        , objobj.GetType().GetProperty("UserLevel") == null ? null : new XElement("UserLevel", (int)(UserLevels)objobj.GetType().GetProperty("UserLevel").GetValue(objobj))
-                        , objobj.GetType().GetProperty("AlarmList") == null ? null : new XElement("AlarmList", objobj.GetType().GetProperty("AlarmList").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Samples") == null ? null : new XElement("Samples", objobj.GetType().GetProperty("Samples").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Period") == null ? null : new XElement("Period", objobj.GetType().GetProperty("Period").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Page") == null ? null : new XElement("Page", objobj.GetType().GetProperty("Page").GetValue(objobj))
-                        , objobj.GetType().GetProperty("LimitL") == null ? null : new XElement("LimitL", objobj.GetType().GetProperty("LimitL").GetValue(objobj))
-                        , objobj.GetType().GetProperty("LimitH") == null ? null : new XElement("LimitH", objobj.GetType().GetProperty("LimitH").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Step") == null ? null : new XElement("Step", objobj.GetType().GetProperty("Step").GetValue(objobj))
-                        , objobj.GetType().GetProperty("AxisStepInit") == null ? null : new XElement("AxisStepInit", objobj.GetType().GetProperty("AxisStepInit").GetValue(objobj))
-                        , objobj.GetType().GetProperty("Floating") == null ? null : new XElement("Floating", objobj.GetType().GetProperty("Floating").GetValue(objobj))
-                        , objobj.GetType().GetProperty("ReadError") == null ? null : new XElement("ReadError", objobj.GetType().GetProperty("ReadError").GetValue(objobj))
+                        , workSpaceObject.GetType().GetProperty("ObjectWidth") == null ? null : new XElement("Width", workSpaceObject.GetType().GetProperty("ObjectWidth").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("ObjectHeight") == null ? null : new XElement("Height", workSpaceObject.GetType().GetProperty("ObjectHeight").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("LeftShift") == null ? null : new XElement("x", workSpaceObject.GetType().GetProperty("LeftShift").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("TopShift") == null ? null : new XElement("y", workSpaceObject.GetType().GetProperty("TopShift").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("ZIndex") == null ? null : new XElement("z", workSpaceObject.GetType().GetProperty("ZIndex").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Rotation") == null ? null : new XElement("Rotation", workSpaceObject.GetType().GetProperty("Rotation").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("BackColor") == null ? null : new XElement("BackColor", workSpaceObject.GetType().GetProperty("BackColor").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("ForeColor") == null ? null : new XElement("Foreground", workSpaceObject.GetType().GetProperty("ForeColor").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Font_Family") == null ? null : new XElement("FontFamily", workSpaceObject.GetType().GetProperty("Font_Family").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Font_Size") == null ? null : new XElement("FontSize", workSpaceObject.GetType().GetProperty("Font_Size").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Font_Style") == null ? null : new XElement("FontStyle", workSpaceObject.GetType().GetProperty("Font_Style").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Font_Weight") == null ? null : new XElement("FontWeight", workSpaceObject.GetType().GetProperty("Font_Weight").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Border_Color") == null ? null : new XElement("BorderColor", workSpaceObject.GetType().GetProperty("Border_Color").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Border_Thickness") == null ? null : new XElement("BorderThickness", workSpaceObject.GetType().GetProperty("Border_Thickness").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Horizontal") == null ? null : new XElement("HorizontalAlignment", workSpaceObject.GetType().GetProperty("Horizontal").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Vertical") == null ? null : new XElement("VerticalAlignment", workSpaceObject.GetType().GetProperty("Vertical").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Text") == null ? null : new XElement("Text", workSpaceObject.GetType().GetProperty("Text").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Device") == null ? null : new XElement("Device", ((Device)workSpaceObject.GetType().GetProperty("Device").GetValue(workSpaceObject)).Name)
+                        , workSpaceObject.GetType().GetProperty("ReadVariable") == null ? null : new XElement("ReadVariable", workSpaceObject.GetType().GetProperty("ReadVariable").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("WriteVariable") == null ? null : new XElement("WriteVariable", workSpaceObject.GetType().GetProperty("WriteVariable").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("UserLevel") == null ? null : new XElement("UserLevel", (int)(UserLevels)workSpaceObject.GetType().GetProperty("UserLevel").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("AlarmList") == null ? null : new XElement("AlarmList", workSpaceObject.GetType().GetProperty("AlarmList").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Samples") == null ? null : new XElement("Samples", workSpaceObject.GetType().GetProperty("Samples").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Period") == null ? null : new XElement("Period", workSpaceObject.GetType().GetProperty("Period").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Page") == null ? null : new XElement("Page", workSpaceObject.GetType().GetProperty("Page").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("LimitL") == null ? null : new XElement("LimitL", workSpaceObject.GetType().GetProperty("LimitL").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("LimitH") == null ? null : new XElement("LimitH", workSpaceObject.GetType().GetProperty("LimitH").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Step") == null ? null : new XElement("Step", workSpaceObject.GetType().GetProperty("Step").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("AxisStepInit") == null ? null : new XElement("AxisStepInit", workSpaceObject.GetType().GetProperty("AxisStepInit").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("Floating") == null ? null : new XElement("Floating", workSpaceObject.GetType().GetProperty("Floating").GetValue(workSpaceObject))
+                        , workSpaceObject.GetType().GetProperty("ReadError") == null ? null : new XElement("ReadError", workSpaceObject.GetType().GetProperty("ReadError").GetValue(workSpaceObject))
 
-                        , vtxs == null ? null : vtxs
-                        , rcs == null ? null : rcs
-                        , rds == null ? null : rds
-                        , prs == null ? null : prs
+                        , vtxs
+                        , rcs
+                        , rds
+                        , prs
                         )
                     );
                 Objects.Add(Obj);
@@ -400,7 +399,7 @@ namespace ObjectLibrary
                     // Single requires exactly one device with the saved name. It throws when there
                     // is no match and when two devices share the name.
                     Device device = Devices.Single(x => x.Name == itemXML.Element("Properties").Element("Device").Value);
-                    Obj.GetType().GetProperty("Device").SetValue(Obj, Devices.Single(x => x.Name == itemXML.Element("Properties").Element("Device").Value));
+                    Obj.GetType().GetProperty("Device").SetValue(Obj, device);
                 }
             }
             if (itemXML.Element("Properties").Element("ReadVariable") != null)
@@ -478,7 +477,7 @@ namespace ObjectLibrary
         /// </summary>
         public XElement SerializeWorkSpace()
         {
-            XElement WS = new XElement("WorkSpace"
+            return new XElement("WorkSpace"
                          , new XElement("Type", GetType().AssemblyQualifiedName)
                          , new XElement("ScreenName", ScreenName)
                          , new XElement("Width", Width)
@@ -486,7 +485,6 @@ namespace ObjectLibrary
                          , new XElement("BackColor", BackColor)
                          , new XElement("Border_Color", Border_Color)
                     );
-            return WS;
         }
 
 
@@ -552,8 +550,7 @@ namespace ObjectLibrary
 
             if (dragObject != null && dragObject.UI != null)
             {
-                ControlBase newItem = null;
-                newItem = dragObject.UI;
+                ControlBase newItem = dragObject.UI;
                 // The handlers are wired before placement, so the dropped control forwards write
                 // and login requests through this workspace.
                 newItem.WriteChange += NewItem_WriteChange;
@@ -601,7 +598,7 @@ namespace ObjectLibrary
         }
 
         ///<summary>
-        ///used to change work space from bin, best wat that work for now, and login form from outside
+        ///used to change work space from bin, best way that works for now, and login form from outside
         ///</summary>
         public void AddChildren(ControlBase child)
         {
